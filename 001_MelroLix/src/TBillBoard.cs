@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class TBillBoard : MonoBehaviour
+{
+    void LateUpdate()
+    {
+        if (Camera.main == null)
+        {
+            return;
+        }
+
+        //只绕Y轴旋转
+        Vector3 _VEuler = transform.eulerAngles;
+        // Copying only the camera's yaw keeps the object's pitch and roll unchanged.
+        _VEuler.y = Camera.main.transform.rotation.eulerAngles.y;
+        transform.eulerAngles = _VEuler;
+    }
+}

@@ -1,0 +1,126 @@
+using UnityEngine;
+
+public class UpdateFireModelAnim : MonoBehaviour 
+{
+    private bool isPlayAni = false;
+    public Transform Target = null;
+    public int Rigin = 120;
+    public float strength = 25;
+    private Vector3 rotationTag;
+
+    /// <summary>
+    /// 模型数据
+    /// </summary>
+    public fireModelListData fireModel;
+    public changePersonalityData changeData;
+    public bool isChangePersonality = false;
+
+    public delegate void OnChangeMutonFireModel();
+    public OnChangeMutonFireModel onChangeMouton = null;
+
+    public void OnPress(bool isPressed)
+    {
+        if (isPressed)
+        {
+            isPlayAni = false;
+        }
+        else
+        {
+            if (isChangePersonality && changeData)
+            {
+                changeData.LeftButtonObj.GetComponent<BoxCollider>().enabled = false;
+                changeData.RightButtonObj.GetComponent<BoxCollider>().enabled = false;
+            }
+
+            else
+            {
+                fireModel.LeftButtonObj.GetComponent<BoxCollider>().enabled = false;
+                fireModel.RightButtonObj.GetComponent<BoxCollider>().enabled = false;
+            }
+            OnEnterPlayAni();
+        }
+    }
+
+    private void OnEnterPlayAni()
+    {
+        //判断是否在四折之一模型处
+        if (Target.transform.localRotation.y != 0)
+        {
+            // Compares the quaternion's y component, not an angle, against Rigin; only the Euler
+            // angle below is snapped.
+            if (Target.transform.localRotation.y % Rigin != 0)
+            {
+                //存储的是欧拉角度数
+                float del = Target.transform.localRotation.eulerAngles.y;
+                //防止误差的情况出现，浮点数进行整型转换后--进行取整运算
+                int temp = int.Parse(del.ToString().Split('.')[0]);
+                //求出余数
+                int oldrem = temp % Rigin;
+                //求商
+                float truesize = del / Rigin;
+                if (oldrem > 0)
+                {
+                    // Rounds to the nearest step: with Rigin 120, 250 gives remainder 10 and stays
+                    // at step 2 (240), while 300 gives 60 and moves to step 3 (360).
+                    if (oldrem >= Rigin / 2)
+                    {
+                        truesize++;
+                    }
+                }
+                else if(oldrem < 0)
+                {
+                    if(oldrem <= Rigin / 2 * -1)
+                    {
+                        truesize --;
+                    }
+                }
+                // Casting drops the fraction of truesize, so the target is always a whole multiple
+                // of Rigin.
+                rotationTag = new Vector3(0, (int)truesize * Rigin, 0);
+                isPlayAni = true;
+            }
+        }
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (isPlayAni)
+        {
+            Vector3 tagerRotation = Target.transform.localRotation.eulerAngles;
+            // Copies quaternion components into Euler slots; with no x or z rotation both are 0,
+            // which keeps the distance check about y only.
+            rotationTag.x= Target.transform.localRotation.x;
+            rotationTag.z = Target.transform.localRotation.z;
+            float size = Vector3.Distance(tagerRotation, rotationTag);
+            if (size > 1)
+            {
+                // Lerping Euler angles may take the long way round when the target is 360 and the
+                // current angle wraps near 0.
+                Target.transform.localRotation = Quaternion.Euler(NGUIMath.SpringLerp(tagerRotation, rotationTag, 20f, Time.deltaTime));
+            }
+            else
+            {
+                // Snaps exactly once the angle is within 1 degree, then re-enables the arrow
+                // buttons that OnPress disabled.
+                Target.transform.localRotation = Quaternion.Euler(rotationTag);
+                isPlayAni = false;
+                if (onChangeMouton != null)
+                {
+                    onChangeMouton();
+                }
+                if (isChangePersonality && changeData)
+                {
+                    changeData.LeftButtonObj.GetComponent<BoxCollider>().enabled = true;
+                    changeData.RightButtonObj.GetComponent<BoxCollider>().enabled = true;
+                }
+                else
+                {
+                    fireModel.LeftButtonObj.GetComponent<BoxCollider>().enabled = true;
+                    fireModel.RightButtonObj.GetComponent<BoxCollider>().enabled = true;
+                }
+                    
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Prime31
+{
+    /// <summary>
+    /// Has no members, so it only exists as a component type that can be attached.
+    /// </summary>
+    public class StoreKitEventListener : MonoBehaviour
+    {
+    }
+}
