@@ -1,14 +1,10 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using Message;
 using ZEngine;
-using WelvaViaFramework;
 using System.Collections.Generic;
 using System.Security.Cryptography;
-using ZLib;
 using MelroLix.ARpg.Engine;
-using GCL;
 
 /// <summary>
 /// Process-wide hub created lazily by GetInst; holds settings and the callbacks filled in by the

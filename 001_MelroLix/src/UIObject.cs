@@ -437,7 +437,7 @@ public class UIObject : MonoBehaviour
             if (nest == null) continue;
             object sObj = Activator.CreateInstance(gt);
             connection(sObj, nest.nests);
-            arrayType.InvokeMember("Add", BindingFlags.Public | BindingFlags.Instance | BindingFlags.InvokeMethod, null, resObj, new Object[] { sObj });
+            arrayType.InvokeMember("Add", BindingFlags.Public | BindingFlags.Instance | BindingFlags.InvokeMethod, null, resObj, new object[] { sObj });
         }
         if (isArray)
         {

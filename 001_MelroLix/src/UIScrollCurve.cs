@@ -1,5 +1,4 @@
 using ZEngine;
-using ZFrame;
 using UnityEngine;
 using System.Collections.Generic;
 using System;

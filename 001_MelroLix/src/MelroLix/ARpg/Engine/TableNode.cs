@@ -1,5 +1,4 @@
 using UnityEngine;
-using WelvaViaFramework;
 
 namespace MelroLix.ARpg.Engine
 {

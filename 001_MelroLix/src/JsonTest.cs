@@ -1,0 +1,55 @@
+using System.Collections;
+using System.Text.Json;
+
+/// <summary>
+/// Decodes JSON text into the loose types the loader reads: Hashtable for objects, ArrayList for
+/// arrays, string, double, bool and null. Text that is no JSON gives null.
+/// </summary>
+public class JsonTest
+{
+    public static object jsonDecode(string json)
+    {
+        try
+        {
+            using (JsonDocument doc = JsonDocument.Parse(json))
+            {
+                return Convert(doc.RootElement);
+            }
+        }
+        catch (JsonException)
+        {
+            return null;
+        }
+    }
+
+    static object Convert(JsonElement e)
+    {
+        switch (e.ValueKind)
+        {
+            case JsonValueKind.Object:
+                Hashtable table = new Hashtable();
+                foreach (JsonProperty p in e.EnumerateObject())
+                {
+                    table[p.Name] = Convert(p.Value);
+                }
+                return table;
+            case JsonValueKind.Array:
+                ArrayList list = new ArrayList();
+                foreach (JsonElement item in e.EnumerateArray())
+                {
+                    list.Add(Convert(item));
+                }
+                return list;
+            case JsonValueKind.String:
+                return e.GetString();
+            case JsonValueKind.Number:
+                return e.GetDouble();
+            case JsonValueKind.True:
+                return true;
+            case JsonValueKind.False:
+                return false;
+            default:
+                return null;
+        }
+    }
+}
