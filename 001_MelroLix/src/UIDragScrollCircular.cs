@@ -24,7 +24,7 @@ public class UIDragScrollCircular : MonoBehaviour
 	public delegate void OnClickEvent();
 	public OnClickEvent onClick;
 
-	void Enable ()
+	void OnEnable ()
 	{
 		mTrans = transform;
 

@@ -18,7 +18,7 @@ public class UIDragScrollCurve : MonoBehaviour
 	private bool mStarted;
 	private bool mAutoFind = false;
 
-	void Enable ()
+	void OnEnable ()
 	{
 		mTrans = transform;
 

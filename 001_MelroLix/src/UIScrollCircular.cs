@@ -87,7 +87,7 @@ public class UIScrollCircular : MonoBehaviour
             initAngle = trueMinAngle;
 
         currAngle = initAngle;
-        StartMove(currAngle);
+        CalculationCircular();
     }
 
     void GetMinMaxArea()
