@@ -1132,7 +1132,7 @@ public class UIMix : MonoBehaviour
 		{
             return color;
         }
-        bool isHasFlag = false;
+        int closed = 0;
         int num = lastIndex;
         while (num >= 0) 
 		{
@@ -1142,7 +1142,7 @@ public class UIMix : MonoBehaviour
                 if (text[num - 1] == '-' && text[num - 2] == '[')
                 {
                     num = num - 3;
-                    isHasFlag = true;
+                    closed++;
                     continue;
                 }
                 else if (num - 7 >= 0 && text[num - 7] == '[')
@@ -1150,9 +1150,9 @@ public class UIMix : MonoBehaviour
                     string subStr = text.Substring(num - 7, 8);
                     if (IsColorStr(subStr))
                     {
-                        if (isHasFlag)
+                        if (closed > 0)
                         {
-                            isHasFlag = false;
+                            closed--;
                         }
                         else
                         {
@@ -1220,7 +1220,7 @@ public class UIMix : MonoBehaviour
             num++;
         }
         int currStyle = 0;
-        isHasFlag = false;
+        int closed = 0;
         num = lastIndex;
         while (num >= 0) 
 		{
@@ -1230,7 +1230,7 @@ public class UIMix : MonoBehaviour
                 if (text[num - 1] == '-' && text[num - 2] == '[')
                 {
                     num = num - 3;
-                    isHasFlag = true;
+                    closed++;
                     continue;
                 }
                 else if (num - 7 >= 0 && text[num - 7] == '[')
@@ -1238,9 +1238,9 @@ public class UIMix : MonoBehaviour
                     string subStr = text.Substring(num - 7, 8);
                     if (IsColorStr(subStr))
                     {
-                        if (isHasFlag)
+                        if (closed > 0)
                         {
-                            isHasFlag = false;
+                            closed--;
                         }
                         else
                         {

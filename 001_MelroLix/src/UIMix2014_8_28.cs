@@ -744,20 +744,20 @@ public class UIMix2014_8_28 : MonoBehaviour {
         }
         Color result = color;
         
-        bool inCloseTag = false;
+        int closed = 0;
         int currIndex = lastIndex;
         while (currIndex >= 0) {
             char c = text[currIndex];
             if (c == ']' && (currIndex - 2) >= 0) {
 	            if (text[currIndex - 1] == '-' && text[currIndex - 2] == '[') {
 	                currIndex -= 3;
-	                inCloseTag = true;
+	                closed++;
 	                continue;
 	            } else if ((currIndex - 7) >= 0 && text[currIndex - 7] == '[') {
 	                string subString = text.Substring(currIndex - 7, 8);
 	                if (IsColorStr(subString)) {
-	                    if (inCloseTag) {
-	                        inCloseTag = false;
+	                    if (closed > 0) {
+	                        closed--;
 	                    } else {
 	                        result = NGUIText.ParseColor(subString, 1);
 	                        result.a = color.a;
@@ -812,20 +812,20 @@ public class UIMix2014_8_28 : MonoBehaviour {
         }
         
         int openCount = 0;
-        bool inOpenTag = false;
+        int closed = 0;
         int currIndex = lastIndex;
         while (currIndex >= 0) {
             char c = text[currIndex];
             if (c == ']' && (currIndex - 2) >= 0) {
 	            if (text[currIndex - 1] == '-' && text[currIndex - 2] == '[') {
 	                currIndex -= 3;
-	                inOpenTag = true;
+	                closed++;
 	                continue;
 	            } else if ((currIndex - 7) >= 0 && text[currIndex - 7] == '[') {
 	                string subString = text.Substring(currIndex - 7, 8);
 	                if (IsColorStr(subString)) {
-	                    if (inOpenTag) {
-	                        inOpenTag = false;
+	                    if (closed > 0) {
+	                        closed--;
 	                    } else {
 	                        result = subString + result;
 	                        // openCount is never increased, so this break is taken only when

@@ -186,6 +186,34 @@ public class UISpriteAnimation : MonoBehaviour
 {
     public int framesPerSecond = 30;
     public string namePrefix = string.Empty;
+    float elapsed;
+    int frame;
+
+    /// <summary>Steps the sprite beside it through its atlas's sprites named namePrefix..., in name order, framesPerSecond a second.</summary>
+    void Update()
+    {
+        UISprite sprite = GetComponent<UISprite>();
+        if (sprite == null || sprite.atlas == null || framesPerSecond <= 0)
+        {
+            return;
+        }
+        List<string> frames = new List<string>();
+        foreach (UISpriteData data in sprite.atlas.spriteList)
+        {
+            if (data.name.StartsWith(namePrefix, System.StringComparison.Ordinal))
+            {
+                frames.Add(data.name);
+            }
+        }
+        frames.Sort(string.CompareOrdinal);
+        elapsed += Time.deltaTime;
+        if (frames.Count == 0 || elapsed < 1f / framesPerSecond)
+        {
+            return;
+        }
+        elapsed -= 1f / framesPerSecond;
+        sprite.spriteName = frames[frame++ % frames.Count];
+    }
 }
 
 public class UIPanel : MonoBehaviour
