@@ -67,7 +67,7 @@ public class UIObject : MonoBehaviour
             destArray = obj;
         }
         arrayType = gt.MakeArrayType();
-        len = (int)arrayType.InvokeMember("Length", BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty, null, destArray, null);
+        len = (int)arrayType.InvokeMember("Length", BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty, null, destArray, null);
         object[] objArray = new object[len];
         for (int i = 0; i < len; i++)
         {
@@ -118,7 +118,7 @@ public class UIObject : MonoBehaviour
             Type vt = fInfo.FieldType;
             if (vt.IsArray)
             {
-                int len = (int)vt.InvokeMember("Length", BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty, null, value, null);
+                int len = (int)vt.InvokeMember("Length", BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty, null, value, null);
                 if (len == 0) continue;
                 MethodInfo getVal = vt.GetMethod("GetValue", new[] { typeof(int) });
                 object mono = getVal.Invoke(value, new object[] { 0 });
@@ -194,7 +194,7 @@ public class UIObject : MonoBehaviour
             Type vt = fInfo.FieldType;
             if (vt.IsArray)
             {
-                int len = (int)vt.InvokeMember("Length", BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty, null, value, null);
+                int len = (int)vt.InvokeMember("Length", BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty, null, value, null);
                 if (len == 0) continue;
                 MethodInfo getVal = vt.GetMethod("GetValue", new[] { typeof(int) });
                 object mono = getVal.Invoke(value, new object[] { 0 });
@@ -261,7 +261,7 @@ public class UIObject : MonoBehaviour
     private UnityEngine.Object[] ConverterArray(Type gt, object obj)
     {
         Type arrayType = gt.MakeArrayType();
-        int len = (int)arrayType.InvokeMember("Length", BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty, null, obj, null);
+        int len = (int)arrayType.InvokeMember("Length", BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty, null, obj, null);
         UnityEngine.Object[] objArray = new UnityEngine.Object[len];
         for (int i = 0; i < len; i++)
         {
@@ -275,7 +275,7 @@ public class UIObject : MonoBehaviour
     private string[] ConverterArray(Type gt, object obj, bool isValueType)
     {
         Type arrayType = gt.MakeArrayType();
-        int len = (int)arrayType.InvokeMember("Length", BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty, null, obj, null);
+        int len = (int)arrayType.InvokeMember("Length", BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty, null, obj, null);
         string[] objArray = new string[len];
         for (int i = 0; i < len; i++)
         {
