@@ -229,6 +229,10 @@ public class RoleInfoWindowData : Window {
         this.baike.backIcon.MakePixelPerfect();
         this.baike.effectBackIcon.gameObject.SetActive(false);
 
+        this.xuemai.backIcon.gameObject.SetActive(true);
+        this.xuemai.backIcon.MakePixelPerfect();
+        this.xuemai.effectBackIcon.gameObject.SetActive(false);
+
         //左边
         this.leftCircleEffParObj.SetActive(false);
         this.leftLiuGuangEffParObj.SetActive(false);
@@ -264,6 +268,22 @@ public class RoleInfoWindowData : Window {
         this.chengjiu.backIcon.gameObject.SetActive(true);
         this.chengjiu.backIcon.MakePixelPerfect();
         this.chengjiu.effectBackIcon.gameObject.SetActive(false);
+
+        this.shenwu.backIcon.gameObject.SetActive(true);
+        this.shenwu.backIcon.MakePixelPerfect();
+        this.shenwu.effectBackIcon.gameObject.SetActive(false);
+
+        this.spagirism.backIcon.gameObject.SetActive(true);
+        this.spagirism.backIcon.MakePixelPerfect();
+        this.spagirism.effectBackIcon.gameObject.SetActive(false);
+
+        this.zuwen.backIcon.gameObject.SetActive(true);
+        this.zuwen.backIcon.MakePixelPerfect();
+        this.zuwen.effectBackIcon.gameObject.SetActive(false);
+
+        this.shenZhuang.backIcon.gameObject.SetActive(true);
+        this.shenZhuang.backIcon.MakePixelPerfect();
+        this.shenZhuang.effectBackIcon.gameObject.SetActive(false);
 
 
         //左右边框
