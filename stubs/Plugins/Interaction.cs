@@ -111,8 +111,6 @@ public class UIToggle : MonoBehaviour
 
 public class UISlider : MonoBehaviour
 {
-    public static UISlider current;
-
     public List<EventDelegate> onChange = new List<EventDelegate>();
     [SerializeField] float mValue;
 
@@ -128,10 +126,7 @@ public class UISlider : MonoBehaviour
                 return;
             }
             mValue = v;
-            UISlider previous = current;
-            current = this;
             EventDelegate.Execute(onChange);
-            current = previous;
         }
     }
 }
@@ -204,8 +199,6 @@ public class UITweener : MonoBehaviour
 {
     public delegate void OnEnableHandler(bool enable);
 
-    public static UITweener current;
-
     public float duration = 1f;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
     /// <summary>Called with true when the tween is enabled and false when it is disabled.</summary>
@@ -241,10 +234,7 @@ public class UITweener : MonoBehaviour
         if (factor >= 1f)
         {
             enabled = false;
-            UITweener previous = current;
-            current = this;
             EventDelegate.Execute(onFinished);
-            current = previous;
         }
     }
 

@@ -91,11 +91,6 @@ namespace UnityEngine
             return null;
         }
 
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            entries.Clear();
-        }
-
         static Object Make(KeyValuePair<string, byte[]> e)
         {
             string ext = Path.GetExtension(e.Key).ToLowerInvariant();

@@ -21,11 +21,8 @@ namespace UnityEngine
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(string type) { return owner.GetComponent(type); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-        public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
         public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return owner.GetComponentsInChildren(type, includeInactive); }
         public void SendMessage(string methodName) { owner.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
@@ -63,32 +60,13 @@ namespace UnityEngine
         internal bool started;
         internal readonly List<Engine.Invocation> invokes = new List<Engine.Invocation>();
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-        public bool useGUILayout = true;
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
         public void CancelInvoke() { invokes.Clear(); }
         public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
-        public bool IsInvoking(string methodName) { return invokes.Exists(i => i.method == methodName); }
-        public bool IsInvoking() { return invokes.Count > 0; }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-        public Coroutine StartCoroutine(string methodName)
-        {
-            System.Reflection.MethodInfo m = Engine.FindMethod(GetType(), methodName, null);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in coroutines.ToArray())
-            {
-                if (c.Root == routine)
-                {
-                    c.Stop();
-                }
-            }
-        }
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines.ToArray())
@@ -96,8 +74,6 @@ namespace UnityEngine
                 c.Stop();
             }
         }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     /// <summary>What a coroutine yields to wait; WaitForSeconds and WWW are kinds of it.</summary>
@@ -113,10 +89,6 @@ namespace UnityEngine
         internal override bool KeepWaiting { get { return Time.time < until; } }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
     /// <summary>A running coroutine: a stack of nested enumerators, resumed by the frame loop.</summary>
     public sealed class Coroutine : YieldInstruction
     {
@@ -125,12 +97,10 @@ namespace UnityEngine
         object waitingOn;
         internal bool done;
         int lastFrame = -1;
-        internal readonly IEnumerator Root;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            Root = routine;
             stack.Push(routine);
         }
 
@@ -175,10 +145,6 @@ namespace UnityEngine
                     continue;
                 }
                 waitingOn = current;
-                if (current is WaitForEndOfFrame)
-                {
-                    waitingOn = null;
-                }
                 return;
             }
             Stop();

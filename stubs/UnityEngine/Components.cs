@@ -35,7 +35,6 @@ namespace UnityEngine
         public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
         public float GetFloat(string propertyName) { float v; return floats.TryGetValue(propertyName, out v) ? v : 0f; }
         public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; }
-        public Texture GetTexture(string propertyName) { Texture t; return textures.TryGetValue(propertyName, out t) ? t : null; }
     }
 
     public class Renderer : Component
@@ -60,10 +59,6 @@ namespace UnityEngine
             }
             set { instance = value; sharedMaterial = value; }
         }
-    }
-
-    public class MeshRenderer : Renderer
-    {
     }
 
     public class ParticleSystem : Component

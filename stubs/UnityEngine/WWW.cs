@@ -22,11 +22,8 @@ namespace UnityEngine
         AssetBundle bundle;
         Texture2D image;
 
-        public string url { get; private set; }
-
         public WWW(string url)
         {
-            this.url = url;
             if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
             {
                 download = Fetch(url);

@@ -394,8 +394,8 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(0f, focus.blurSprite.alpha);
             Assert.Equal(0f, other.sprite.alpha);
             Assert.Equal(Color.gray, other.blurSprite.color);
-            Assert.Equal(0f, other.obj.GetComponentInChildren<UILabel>().alpha);
-            Assert.Equal(1f, focus.obj.GetComponentInChildren<UILabel>().alpha);
+            Assert.Equal(0f, other.obj.GetComponentsInChildren<UILabel>()[0].alpha);
+            Assert.Equal(1f, focus.obj.GetComponentsInChildren<UILabel>()[0].alpha);
 
             Obj(curve, 1).SendMessage("OnPress", true);
             Obj(curve, 1).SendMessage("OnDrag", new Vector2(10, 0));

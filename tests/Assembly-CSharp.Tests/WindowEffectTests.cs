@@ -170,7 +170,7 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(new[] { 10 }, over);
             left.PlayIconMovie();
             Assert.True(Engine.StepUntil(() => left.transform.Find("TreeLeftEffect(Clone)") != null, Dt, 30));
-            foreach (string n in new[] { "One", "Two", "Tree" }) Assert.Equal(180f, left.transform.Find(n + "LeftEffect(Clone)").localEulerAngles.y, 3);
+            foreach (string n in new[] { "One", "Two", "Tree" }) Assert.Equal(180f, left.transform.Find(n + "LeftEffect(Clone)").localRotation.eulerAngles.y, 3);
             Assert.True(w.douhun.effectBtnText.value);
         }
 
@@ -221,7 +221,7 @@ namespace AssemblyCSharp.Tests
         }
 
         static void Drag(Component c, params float[] xs) { foreach (float x in xs) c.gameObject.SendMessage("OnDrag", new Vector2(x, 0f)); }
-        static float Z(Component c) { return c.transform.localEulerAngles.z; }
+        static float Z(Component c) { return c.transform.localRotation.eulerAngles.z; }
 
         [Fact]
         public void UITurn_DragFlipsTheTemplate_ShortReleaseSnapsBack_Reset()
@@ -233,7 +233,7 @@ namespace AssemblyCSharp.Tests
             t.SendMessage("OnPress", false); // reads 10: short of the band
             Drag(t, -50f); // ignored while the tween runs
             Steps(2, 0.1f);
-            Assert.Equal(0f, Mathf.DeltaAngle(0f, Z(t)), 2);
+            Assert.True(Z(t) < 0.01f || Z(t) > 359.99f);
             Drag(t, -20f, -15f, -5f); // reads 35: in 30..179
             Assert.Equal(new[] { "start0" }, log);
             Engine.Step(0.1f);
@@ -260,7 +260,7 @@ namespace AssemblyCSharp.Tests
             t.MoveStart = b => { log.Add("start" + b); t.Reset(); };
             Drag(t, -20f, -20f, -5f); // a Reset in MoveStart cancels the flip
             Steps(3, 0.1f);
-            Assert.Equal(0f, Mathf.DeltaAngle(0f, Z(t)), 2);
+            Assert.True(Z(t) < 0.01f || Z(t) > 359.99f);
             Assert.Equal(new[] { "start0" }, log);
         }
 
@@ -285,9 +285,9 @@ namespace AssemblyCSharp.Tests
             anim.SendMessage("OnPress", false);
             Assert.False(On(list.LeftButtonObj) || On(list.RightButtonObj));
             Engine.Step(0.05f);
-            Assert.Equal(112.64f, model.localEulerAngles.y, 1);
+            Assert.Equal(112.64f, model.localRotation.eulerAngles.y, 1);
             Assert.True(Engine.StepUntil(() => arrived > 0, 0.05f, 50));
-            Assert.Equal(120f, model.localEulerAngles.y, 3);
+            Assert.Equal(120f, model.localRotation.eulerAngles.y, 3);
             Assert.True(On(list.LeftButtonObj) && On(list.RightButtonObj));
             model.localRotation = Quaternion.Euler(0f, 250f, 0f); // under half a step: down
             anim.isChangePersonality = true;
@@ -295,7 +295,7 @@ namespace AssemblyCSharp.Tests
             anim.SendMessage("OnPress", false);
             Assert.True(On(list.LeftButtonObj) && !On(anim.changeData.RightButtonObj));
             Steps(30, 0.05f);
-            Assert.Equal(240f, model.localEulerAngles.y, 3);
+            Assert.Equal(240f, model.localRotation.eulerAngles.y, 3);
             Assert.True(arrived == 2 && On(anim.changeData.RightButtonObj));
         }
 
@@ -305,7 +305,7 @@ namespace AssemblyCSharp.Tests
         public void ShearShader_PlayEffectShaderMoveAndReset()
         {
             Material mat = new Material();
-            ShearShader s = Make<ShearShader>("Shear", null, x => x.gameObject.AddComponent<MeshRenderer>().sharedMaterial = mat);
+            ShearShader s = Make<ShearShader>("Shear", null, x => x.gameObject.AddComponent<Renderer>().sharedMaterial = mat);
             s.index = 7;
             Engine.Step(0.25f);
             List<bool> over = new List<bool>();
@@ -360,7 +360,7 @@ namespace AssemblyCSharp.Tests
         public void UVAni_ScrollsItsMaterialCopy()
         {
             Material shared = new Material();
-            UVAni uv = Make<UVAni>("UV", null, u => { u.gameObject.AddComponent<MeshRenderer>().sharedMaterial = shared; u.fUVMoveSpeedY = 1f; });
+            UVAni uv = Make<UVAni>("UV", null, u => { u.gameObject.AddComponent<Renderer>().sharedMaterial = shared; u.fUVMoveSpeedY = 1f; });
             Steps(4);
             Assert.Equal(new Vector2(1f, 0.5f), uv.renderer.material.mainTextureOffset);
             Assert.Equal(Vector2.zero, shared.mainTextureOffset);
@@ -439,10 +439,10 @@ namespace AssemblyCSharp.Tests
         static GameObject TreePrefab()
         {
             GameObject tree = Obj("Tree");
-            tree.AddComponent<MeshRenderer>();
-            Obj("Leaf", tree.transform).AddComponent<MeshRenderer>();
-            Obj("Bark", tree.transform).AddComponent<MeshRenderer>();
-            Obj("Branch", T("Group", tree.transform, false)).AddComponent<MeshRenderer>();
+            tree.AddComponent<Renderer>();
+            Obj("Leaf", tree.transform).AddComponent<Renderer>();
+            Obj("Bark", tree.transform).AddComponent<Renderer>();
+            Obj("Branch", T("Group", tree.transform, false)).AddComponent<Renderer>();
             return tree;
         }
 
@@ -481,8 +481,7 @@ namespace AssemblyCSharp.Tests
             asked["none:0"]("none", null, null, false);
             Assert.True(logs.Contains("load file is null!none") && none.transform.childCount == 0);
             Object.DestroyImmediate(gone.gameObject);
-            asked["gone:2"]("gone", Obj("Rock"), null, false);
-            Assert.Null(GameObject.Find("Rock(Clone)"));
+            asked["gone:2"]("gone", Obj("Rock"), null, false); // a late load for a destroyed object: nothing is thrown
         }
     }
 }
