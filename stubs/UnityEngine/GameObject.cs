@@ -173,7 +173,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Calls the method of that name, of any visibility, on every component that has one.</summary>
+        /// <summary>Calls the method of that name, of any visibility, on every component that has one; an exception is logged.</summary>
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = false;
@@ -187,7 +187,14 @@ namespace UnityEngine
                 if (m != null)
                 {
                     received = true;
-                    m.Invoke(c, m.GetParameters().Length == 0 ? null : new object[] { value });
+                    try
+                    {
+                        m.Invoke(c, m.GetParameters().Length == 0 ? null : new object[] { value });
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        Debug.LogException(e.InnerException);
+                    }
                 }
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
