@@ -33,20 +33,8 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return Engine.Clone(original, null);
+            return Engine.Clone(original);
         }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object copy = Engine.Clone(original, null);
-            Transform t = copy is GameObject ? ((GameObject)copy).transform : (copy is Component ? ((Component)copy).transform : null);
-            if (t != null)
-            {
-                t.position = position;
-                t.rotation = rotation;
-            }
-            return copy;
-        }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
@@ -54,7 +42,8 @@ namespace UnityEngine
         public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
-        public static void DontDestroyOnLoad(Object target) { Engine.Keep(target); }
+        /// <summary>There are no scene loads here, so every object already outlives one.</summary>
+        public static void DontDestroyOnLoad(Object target) { }
 
         /// <summary>Copies what Unity would serialize: public and [SerializeField] instance fields.</summary>
         internal void CopyFieldsFrom(Object source, Func<object, object> map)
