@@ -21,14 +21,14 @@ pack('stubs/GameServer/data/download/a_pp.dp', 'Main.bytes', main)
 pack('Assets/StreamingAssets/setup/all.tse', 'C4_UniversalView_DSP_EL.ttf', 'Assets/Fonts/C4_UniversalView_DSP_EL.ttf')
 PY
 
+persistent=$(mktemp -d)
 port=$(cut -d';' -f1 Assets/StreamingAssets/config.txt | cut -d: -f2 | tr -d '\r\n')
 dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll "$port" stubs/GameServer/data &
 server=$!
-trap 'kill $server 2>/dev/null || true' EXIT
+trap 'kill $server 2>/dev/null || true; rm -rf "$persistent"' EXIT
 for _ in $(seq 1 100); do
     python3 -c "import socket,sys; socket.create_connection(('127.0.0.1', $port), 0.2)" 2>/dev/null && break
     sleep 0.1
 done
 
-persistent=$(mktemp -d)
 UNITY_DATA_PATH=Assets UNITY_PERSISTENT_PATH="$persistent" dotnet examples/Host/bin/Debug/net10.0/Host.dll "$loader"

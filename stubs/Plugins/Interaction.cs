@@ -72,10 +72,15 @@ public class UIButtonMessage : MonoBehaviour
     public string functionName;
     public Trigger trigger = Trigger.OnClick;
 
-    /// <summary>On click, sends functionName with this object to the target (or to this object).</summary>
-    void OnClick()
+    void OnClick() { Send(Trigger.OnClick); }
+    void OnDoubleClick() { Send(Trigger.OnDoubleClick); }
+    void OnPress(bool isPressed) { Send(isPressed ? Trigger.OnPress : Trigger.OnRelease); }
+    void OnHover(bool isOver) { Send(isOver ? Trigger.OnMouseOver : Trigger.OnMouseOut); }
+
+    /// <summary>On the message of its trigger, sends functionName with this object to the target (or to this object).</summary>
+    void Send(Trigger happened)
     {
-        if (trigger == Trigger.OnClick && enabled && !string.IsNullOrEmpty(functionName))
+        if (trigger == happened && enabled && !string.IsNullOrEmpty(functionName))
         {
             (target != null ? target : gameObject).SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
         }

@@ -1,7 +1,6 @@
 // Replacement for NGUI's widgets (UIWidget, UILabel, UISprite, UITexture), atlases and fonts: the
 // members the project calls, with sizes from a stand-in glyph metric. Nothing is drawn.
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
@@ -75,7 +74,6 @@ public class UILabel : UIWidget
 
     public Object ambigiousFont
     {
-        get { return bitmapFont != null ? (Object)bitmapFont : trueTypeFont; }
         set
         {
             bitmapFont = value as UIFont;
@@ -83,7 +81,7 @@ public class UILabel : UIWidget
         }
     }
 
-    public bool multiLine { get { return maxLineCount != 1; } set { maxLineCount = value ? 0 : 1; } }
+    public bool multiLine { set { maxLineCount = value ? 0 : 1; } }
 
     /// <summary>The size of the printed text.</summary>
     public Vector2 pixelSize { get { return UIFont.PrintedSize(supportEncoding ? NGUIText.StripColors(mText) : mText, fontSize, 0, 0); } }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's assets: TextAsset, Texture and Texture2D (size read from the PNG header), Font,
 // and AssetBundle, whose stand-in format is a zip file.
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -11,7 +10,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset() : this(new byte[0]) { }
         internal TextAsset(byte[] data) { this.data = data; }
         public byte[] bytes { get { return data; } }
         public string text { get { return Encoding.UTF8.GetString(data); } }

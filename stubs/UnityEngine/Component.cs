@@ -1,6 +1,5 @@
 // Stand-in for Unity's Component, Behaviour and MonoBehaviour: the lifecycle flags the frame loop
 // reads, Invoke by method name and coroutines.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -17,7 +16,6 @@ namespace UnityEngine
         public Camera camera { get { return owner.camera; } }
         public Renderer renderer { get { return owner.renderer; } }
 
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(string type) { return owner.GetComponent(type); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
@@ -25,8 +23,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
         public void SendMessage(string methodName) { owner.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
-        public void SendMessage(string methodName, SendMessageOptions options) { owner.SendMessage(methodName, options); }
     }
 
     public class Behaviour : Component
@@ -52,7 +48,6 @@ namespace UnityEngine
             }
         }
         public bool isActiveAndEnabled { get { return enabledValue && owner != null && owner.activeInHierarchy; } }
-        internal bool enabledField { get { return enabledValue; } set { enabledValue = value; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -63,7 +58,6 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { invokes.Clear(); }
         public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }

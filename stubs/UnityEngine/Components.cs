@@ -56,7 +56,6 @@ namespace UnityEngine
                 }
                 return instance;
             }
-            set { instance = value; sharedMaterial = value; }
         }
     }
 
@@ -80,7 +79,7 @@ namespace UnityEngine
     {
         public WrapMode wrapMode;
         public bool isPlaying { get; private set; }
-        public bool Play() { isPlaying = true; return true; }
+        public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
     }
 

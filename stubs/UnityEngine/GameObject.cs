@@ -16,15 +16,7 @@ namespace UnityEngine
         public bool isStatic;
         internal bool asset;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] types) : this(name, true)
-        {
-            foreach (Type t in types)
-            {
-                AddComponent(t);
-            }
-        }
         internal GameObject(string name, bool register)
         {
             this.name = name;
@@ -60,7 +52,7 @@ namespace UnityEngine
                 return true;
             }
         }
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+        public bool active { get { return activeInHierarchy; } }
 
         public void SetActive(bool value)
         {

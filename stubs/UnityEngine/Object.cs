@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Object: names, instance ids, the null test of destroyed objects,
 // Instantiate (a whole GameObject hierarchy with its components and field values) and Destroy.
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine
@@ -38,10 +37,8 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
-        public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
         public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
         /// <summary>There are no scene loads here, so every object already outlives one.</summary>
         public static void DontDestroyOnLoad(Object target) { }
 
@@ -58,7 +55,6 @@ namespace UnityEngine
                     }
                 }
             }
-            name = source.name;
         }
 
         internal static bool Serialized(FieldInfo f)

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Transform: the hierarchy and local and world pose.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -132,6 +131,5 @@ namespace UnityEngine
         {
             position += relativeTo == Space.World ? translation : rotation * translation;
         }
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
     }
 }

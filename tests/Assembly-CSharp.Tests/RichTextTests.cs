@@ -154,11 +154,16 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(-4f, C(mix, 0, 0).localPosition.y, 3);   // the 20 high sprites make the row
 
             // Entries of fewer than two fields are left out; no massageTarget sends to the UIMix itself.
-            mix.text = "{Mg:OnClick|OnClick,Go,a,b}x{Mg}y";
+            // A piece tagged OnRelease sends on the release alone.
+            mix.text = "{Mg:OnClick|OnClick,Go,a,b}x{Mg}y{Mg:OnRelease,Go,c}z{Mg}";
             Assert.Single(C(mix, 0, 0).GetComponents<UIButtonMessage>());
             Assert.Same(mix.gameObject, C(mix, 0, 0).GetComponent<UIButtonMessage>().target);
             C(mix, 0, 0).gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-            Assert.Equal(new[] { "Child_0_0:a,b" }, self.got);
+            GameObject release = C(mix, 0, 2).gameObject;
+            release.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            release.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            release.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            Assert.Equal(new[] { "Child_0_0:a,b", "Child_0_2:c" }, self.got);
 
             // A trigger name that UIButtonMessage does not know stops the layout.
             Assert.Throws<ArgumentException>(() => mix.text = "{Mg:Tap,Go}x{Mg}");
