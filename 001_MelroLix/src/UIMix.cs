@@ -284,8 +284,8 @@ public class UIMix : MonoBehaviour
             {
                 mPassword = value;
                 // Password and encoding exclude each other; masking turns off tag parsing so tags
-                // are masked rather than interpreted.
-                mSupportEncoding = false;
+                // are masked rather than interpreted, and unmasking turns it back on.
+                mSupportEncoding = !value;
                 mChanged = true;
             }
         }
@@ -421,9 +421,8 @@ public class UIMix : MonoBehaviour
                         }
                         else if (widget is UISprite) 
 						{
-                            // Sprite width is read from localScale.x, while CheckObj sets that
-                            // scale to one, so each sprite adds about 1 here.
-                            width += widget.cachedTransform.localScale.x;
+                            // Sprite width is the widget's width; CheckObj sets its scale to one.
+                            width += widget.width;
                         }
                         if (i != widgetInfos[0].Count - 1) 
 						{
@@ -513,8 +512,8 @@ public class UIMix : MonoBehaviour
 		{
             rowWidth = 0;
             float preWidth = GetPreWidth(i, widgetInfos[i].Count - 1);
-            rowWidth = preWidth * transform.localScale.x;
-            // Row width is multiplied by scale and then divided by scale for the spacing; with
+            rowWidth = preWidth / transform.localScale.x;
+            // Row width and spacing are divided by scale, as the height and lineWidth are; with
             // scale 1, a 100 wide row and spacX 2 gives 102.
             rowWidth += spacX / transform.localScale.x;
             if (rowWidth > width)
@@ -739,9 +738,9 @@ public class UIMix : MonoBehaviour
                     }
                 }
 
-                // 6 is the length of "{Mg:" plus "}", giving the offset of the content inside the
+                // 5 is the length of "{Mg:" plus "}", giving the offset of the content inside the
                 // full text for colour lookups.
-                int spriteStartIndex = startIndex + lastIndex + m.Groups[1].Length + 6;
+                int spriteStartIndex = startIndex + lastIndex + m.Groups[1].Length + 5;
                 string atlastPath = m.Groups[2].Value;
                 SetInfoByTexture(spriteStartIndex, ref rowIndex, ref columnIndex, font, atlastPath, fontSize, messageList);
                 lastIndex += m.Value.Length;
@@ -1020,9 +1019,9 @@ public class UIMix : MonoBehaviour
 
                         if (isHistoryChat)
                         {
-                            // In history chat mode, columnIndex is used as the substring length,
-                            // not the width of the text seen so far.
-                            subStr = text.Substring(currIndex, columnIndex);
+                            // In history chat mode the piece is the text seen so far on this row,
+                            // as in the other modes.
+                            subStr = text.Substring(currIndex, wordIndex - currIndex);
                         }
 
                         if (multiLine)
@@ -1747,12 +1746,12 @@ public class UIMix : MonoBehaviour
                 // Each row starts 1 unit below the previous row's y, less that row's height.
                 tmpY = tmpWidget.transform.localPosition.y - 1 - rowHeight;
             }
+            // rowWidth and rowHeight are reset for each row and sum or take the most of all its
+            // widgets.
+            rowWidth = 0;
+            rowHeight = 0;
             for (int j = 0; j < widgetInfos[i].Count; j++)
             {
-                // rowWidth and rowHeight are reset for each column, so they only ever hold the
-                // last two widgets' values.
-                rowWidth = 0;
-                rowHeight = 0;
                 if (j == 0) 
 				{
                     tmpX = startV3.x;
@@ -2199,12 +2198,12 @@ public class UIMix : MonoBehaviour
             // in addValue.
             SetZhanLi(targetValue.ToString());
             CancelInvoke("ShowNumByTime");
+            // Clearing nowTime lets the next SetMixStrByTime call start a fresh count instead of
+            // extending this one, also a call from the finish callback.
+            RepNumByTime();
             if (SetMixStrByTimeOver != null){
                 SetMixStrByTimeOver();
             }
-            // Clearing nowTime lets the next SetMixStrByTime call start a fresh count instead of
-            // extending this one.
-            RepNumByTime();
         }else{
             SetZhanLi(nowValue.ToString());
         }

@@ -126,8 +126,9 @@ public class UIMix2014_8_28 : MonoBehaviour {
 	        if (mPassword != value) {
 	            mPassword = value;
 	            // Password and encoding exclude each other: enabling masking turns off tag
-	            // parsing, and the supportEncoding setter turns masking off.
-	            mSupportEncoding = false;
+	            // parsing, disabling it turns parsing back on, and the supportEncoding setter turns
+	            // masking off.
+	            mSupportEncoding = !value;
 	            mChanged = true;
 	        }
 	    }
@@ -240,7 +241,7 @@ public class UIMix2014_8_28 : MonoBehaviour {
 	                    if (widget is UILabel) {
 	                        realWidth += (widget as UILabel).pixelSize.x;
 	                    } else if (widget is UISprite) {
-	                        realWidth += widget.cachedTransform.localScale.x;
+	                        realWidth += widget.width;
 	                    }
 	                    if (k != widgetInfos[0].Count - 1) {
 	                        realWidth += spacX;
@@ -303,7 +304,7 @@ public class UIMix2014_8_28 : MonoBehaviour {
 	    for (int i = 0; i < widgetInfos.Count; i++) {
 	        localWidth = 0;
 			float preWidth = GetPreWidth(i, widgetInfos[i].Count - 1);
-			localWidth = preWidth * transform.localScale.x;
+			localWidth = preWidth / transform.localScale.x;
 			localWidth += spacX / transform.localScale.x;
 	        if (localWidth > width) {
 	            width = localWidth;
@@ -463,10 +464,9 @@ public class UIMix2014_8_28 : MonoBehaviour {
 	            }
 	            
 	            // Child text starts after "{Mg:" (4 chars), the parameter group and the closing
-	            // "}" (1 char), plus one more; for a tag "{Mg:a}xy{Mg}" at offset 0 this gives 0 +
-	            // 0 + 1 + 6 = 7, pointing past "x". Colour lookups use this index into the full
-	            // text, so an off-by-one shifts which colour tag applies.
-	            int childStartIndex = startIndex + lastLength + m.Groups[1].Length + 6;
+	            // "}" (1 char); for a tag "{Mg:a}xy{Mg}" at offset 0 this gives 0 + 0 + 1 + 5 = 6,
+	            // pointing at "x". Colour lookups use this index into the full text.
+	            int childStartIndex = startIndex + lastLength + m.Groups[1].Length + 5;
 	            string childString = m.Groups[2].Value;
 	            SetInfoByTexture(childStartIndex, ref rowIndex, ref columnIndex, font, childString, fontSize, messageList);
 	            lastLength += m.Value.Length;
@@ -670,10 +670,9 @@ public class UIMix2014_8_28 : MonoBehaviour {
 	                if (wrapLine) {
 	                    message = text.Substring(lastLength, index - lastLength);
 						
-						// Chat history cuts the piece to columnIndex characters from lastLength
-						// instead of up to the current index.
+						// Chat history takes the piece up to the current index, as the other modes.
 						if(isHistoryChat == true)
-							message = text.Substring(lastLength, (columnIndex));
+							message = text.Substring(lastLength, (index - lastLength));
 						
 	                    if (multiLine) {
 							if (IsValidText(message)) {
@@ -853,12 +852,11 @@ public class UIMix2014_8_28 : MonoBehaviour {
 	}
 	/// <summary>
 	/// Sums the measured width of columns 0..columnIndex in a row; labels are measured with the
-	/// font, sprites by stored size or actual widget width. Returns 0 when no rows exist, and
-	/// rowIndex must be in range otherwise.
+	/// font, sprites by stored size or actual widget width. Returns 0 for a row not made yet.
 	/// </summary>
 	private float GetPreWidth(int rowIndex, int columnIndex) {
 		float prevWidth = 0;
-		if (widgetInfos.Count <= 0) {
+		if (widgetInfos.Count <= rowIndex) {
 			return 0;
 		}
 		if (widgetInfos[rowIndex].Count > 0) {

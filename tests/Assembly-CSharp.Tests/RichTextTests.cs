@@ -203,6 +203,12 @@ namespace AssemblyCSharp.Tests
             mix.text = "abcdefghij";
             Assert.Equal(1, mix.transform.childCount);
             Assert.Equal("abcde", L(mix, 0, 0).text);
+
+            mix.multiLine = true;
+            mix.isHistoryChat = true;             // history chat keeps the whole piece
+            mix.text = "abcdefgh";
+            Assert.Equal("abcde", L(mix, 0, 0).text);
+            Assert.Equal("fgh", L(mix, 1, 0).text);
         }
 
         [Fact]
@@ -286,6 +292,10 @@ namespace AssemblyCSharp.Tests
             mix.pivot = UIWidget.Pivot.TopLeft;
             Engine.Step(0.1f);
             At(mix, 0, 1, 30f, -8f);
+
+            mix.text = "{Texture:icons/star}a{Texture:icons/run1}b\ncd";   // the whole row counts
+            Assert.Equal(new Vector2(66f, 43f), mix.widthAndHeight);
+            At(mix, 1, 0, 0f, -28f);
             Assert.Empty(errors);
         }
 
@@ -353,6 +363,7 @@ namespace AssemblyCSharp.Tests
             Assert.Equal("100", Shown(mix));
             Assert.Equal("n-战力数字-1", S(mix, 0, 0).spriteName);
             Assert.Equal(new Vector2(20f, 30f), Size(S(mix, 0, 2)));
+            Assert.Equal(60f, mix.showPixelSize.x);
 
             mix.SetCombatPowerStr(1100);
             Engine.Step(0.1f);
@@ -434,6 +445,17 @@ namespace AssemblyCSharp.Tests
             mix.text = "x";
             Assert.Equal(1, mix.transform.childCount);
             Assert.Equal("x", L(mix, 0, 0).text);
+
+            mix.lineWidth = 50;                   // the sprite wraps to a row not made yet
+            mix.text = "abcd{Texture:icons/star}";
+            Assert.Equal("abcd", L(mix, 0, 0).text);
+            Assert.Equal("star", S(mix, 1, 0).spriteName);
+
+            mix.lineWidth = 0;                    // a scaled mix keeps its size in units of the scale
+            mix.transform.localScale = new Vector3(2f, 1f, 1f);
+            mix.pivot = UIWidget.Pivot.Center;
+            mix.text = "ab";
+            At(mix, 0, 0, -8f, 8f);
             Assert.Empty(errors);
         }
 
