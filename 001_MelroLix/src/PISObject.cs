@@ -199,6 +199,7 @@ public class PISObject : MonoBehaviour
                 lightmapInfo info = dict.getInfo(ch.name);
                 if (info == null)
                 {
+                    ch.layer = root.layer;
                     continue;
                 }
 

@@ -33,6 +33,8 @@ public class PlayCreateLianData : MonoBehaviour
     {
         this.playStage = 0;
         this.saveTime = 0f;
+        this.rotateStart = false;
+        this.isPlay = false;
         this.oneEffectobj.SetActive(false);
         this.twoEffectobj.SetActive(false);
         this.threeEffectobj.SetActive(false);

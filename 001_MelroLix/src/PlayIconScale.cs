@@ -26,8 +26,8 @@ public class PlayIconScale : MonoBehaviour
     private GameObject twoLine;
 
     /// <summary>
-    /// Destroys spawned effects and resets the scale; isPlayMovie stays true, so the sequence
-    /// restarts from stage 0.
+    /// Destroys spawned effects, resets the scale and stops the movie; PlayIconMovie plays it again
+    /// from stage 0.
     /// </summary>
     public void ClosePlayIconEffect()
     {
@@ -52,6 +52,7 @@ public class PlayIconScale : MonoBehaviour
             this.CurrClickObj = null;
         }
         this.stage = 0;
+        this.isPlayMovie = false;
         this.icon.gameObject.transform.localScale = Vector3.one;
     }
 
@@ -120,12 +121,15 @@ public class PlayIconScale : MonoBehaviour
             }
             else if (this.stage == 1)
             {
-                // Runs for one frame only, so the icon shrinks by just one frame's step before
-                // stage 2.
+                // Shrinks back at the same rate for scaleTime, so the icon returns to about 1
+                // before stage 2.
                 this.icon.gameObject.transform.localScale -= new Vector3(Time.deltaTime * 0.5f, Time.deltaTime * 0.5f, Time.deltaTime * 0.5f);
                 this.saveTime += Time.deltaTime;
-                this.saveTime = 0f;
-                this.stage = 2;
+                if (this.saveTime >= this.scaleTime)
+                {
+                    this.saveTime = 0f;
+                    this.stage = 2;
+                }
             }
             else if (this.stage == 2)
             {

@@ -113,6 +113,7 @@ public class ShearShader : MonoBehaviour
         }
         else if (mat != null)
         {
+            flag = false;
             m_VStartPos = Vector2.zero;
             mat.SetFloat("_BlinkLeftValue", 0);
             mat.SetFloat("_BlinkRightValue", 0);

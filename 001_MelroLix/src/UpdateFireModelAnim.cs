@@ -53,7 +53,7 @@ public class UpdateFireModelAnim : MonoBehaviour
                 //存储的是欧拉角度数
                 float del = Target.transform.localRotation.eulerAngles.y;
                 //防止误差的情况出现，浮点数进行整型转换后--进行取整运算
-                int temp = int.Parse(del.ToString().Split('.')[0]);
+                int temp = (int)del;
                 //求出余数
                 int oldrem = temp % Rigin;
                 //求商
@@ -79,6 +79,12 @@ public class UpdateFireModelAnim : MonoBehaviour
                 rotationTag = new Vector3(0, (int)truesize * Rigin, 0);
                 isPlayAni = true;
             }
+        }
+        else
+        {
+            // Already on step 0: Update snaps there and re-enables the arrow buttons.
+            rotationTag = Vector3.zero;
+            isPlayAni = true;
         }
     }
 

@@ -157,7 +157,7 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(1f, right.icon.transform.localScale.x);
             Assert.True(Engine.StepUntil(() => right.transform.Find("OnClickRightEffect(Clone)") != null, Dt, 10));
             Assert.Equal(1.125f, right.icon.transform.localScale.x, 4);
-            Engine.Step(Dt); // one frame shrinking
+            Steps(2); // shrinking back
             foreach (string n in new[] { "One", "Two", "Three" })
             {
                 Assert.Null(right.transform.Find(n + "RightEffect(Clone)"));
@@ -218,6 +218,13 @@ namespace AssemblyCSharp.Tests
             Assert.True(icon.transform.childCount == 1 && !w.rightCircleEffParObj.activeSelf && !w.leftLiuGuangEffParObj.activeSelf);
             Sides(w, true, true);
             Assert.False(right.oneEffectobj.activeSelf || right.fourEffectobj.activeSelf || right.transform.localRotation != Quaternion.identity);
+            Steps(4); // the movie stays closed
+            Assert.True(icon.icon.transform.localScale == Vector3.one && icon.transform.childCount == 1);
+            left.PlayEffectMovie(w.transform, up);
+            Steps(2); // closed while turning
+            w.CloseEffectInit(null);
+            Steps(8);
+            Assert.False(left.twoEffectobj.activeSelf || left.transform.localRotation != Quaternion.identity);
         }
 
         static void Drag(Component c, params float[] xs) { foreach (float x in xs) c.gameObject.SendMessage("OnDrag", new Vector2(x, 0f)); }
@@ -297,6 +304,14 @@ namespace AssemblyCSharp.Tests
             Steps(30, 0.05f);
             Assert.Equal(240f, model.localRotation.eulerAngles.y, 3);
             Assert.True(arrived == 2 && On(anim.changeData.RightButtonObj));
+            model.localRotation = Quaternion.identity;
+            anim.SendMessage("OnPress", false);
+            Engine.Step(0.05f);
+            Assert.True(On(anim.changeData.RightButtonObj));
+            model.localRotation = Quaternion.Euler(0f, 9e-6f, 0f); // its yaw prints 9E-06
+            anim.SendMessage("OnPress", false);
+            Steps(2, 0.05f);
+            Assert.True(On(anim.changeData.RightButtonObj) && model.localRotation.eulerAngles.y == 0f);
         }
 
         static float F(Material m, string name) { return m.GetFloat("_" + name); }
