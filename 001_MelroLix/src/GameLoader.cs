@@ -27,6 +27,7 @@ public class GameLoader : MonoBehaviour {
 
 	private AssetBundle bundle;
     private bool getPfError;
+    private bool getVerError;
 
     private string tagInEditor = string.Empty;
 	private string configUrl = string.Empty;
@@ -251,6 +252,7 @@ public class GameLoader : MonoBehaviour {
 			} else {
 				DeleteCache ();
 			}
+			PlayerPrefs.SetString ("lastVerInFile" , verInFile);
 
 			if (PlayerPrefs.HasKey ("saveVer")) {
 				saveVer = PlayerPrefs.GetString ("saveVer");
@@ -272,6 +274,10 @@ public class GameLoader : MonoBehaviour {
             if (tipsMono != null)
             {
                 UIEventListener.Get(tipsMono.GameBg).onClick += OnReGetVersionDLL;
+            }
+            else
+            {
+                getVerError = true;
             }
 		} else {
 			Hashtable ht = (Hashtable)JsonTest.jsonDecode (www.text);
@@ -467,7 +473,7 @@ public class GameLoader : MonoBehaviour {
 
 	void LoadDllFromCacheCallBack(WWW ww , bool isError){
 		if (isError) {
-			if (remoteVer.Equals (verInFile)) {
+			if (!GlobeBriage.GetInst().needChangeRemoteVer) {
 				LoadDllFromStream ();
 			} else {
 				LoadDllFromRemote();
@@ -534,7 +540,7 @@ public class GameLoader : MonoBehaviour {
 			GlobeBriage.GetInst ().clientVersion_update = clientVersion_pre;
 			CurrShowTips = StringUtil.GetText("马上进入游戏");
 
-			if((bundle.mainAsset as UnityEngine.TextAsset) == null)
+			if(bundle == null || (bundle.mainAsset as UnityEngine.TextAsset) == null)
 			{
 				DeleteDll();
 				CurrShowTips = StringUtil.GetText("资源初始化失败，请重启再试！");
@@ -599,6 +605,10 @@ public class GameLoader : MonoBehaviour {
 		if (getPfError) {
 			getPfError = false;
 			UIEventListener.Get(tipsMono.GameBg).onClick += OnReGetPfId;
+		}
+		if (getVerError) {
+			getVerError = false;
+			UIEventListener.Get(tipsMono.GameBg).onClick += OnReGetVersionDLL;
 		}
 
         GlobeBriage.GetInst().loadingData = tipsMono;

@@ -53,11 +53,10 @@ public class GlobeBriage
 		{
 			return false;
 		}
-		// Loops over the remote length, so a remote array longer than the stream array will index
-		// past the end of streamArr.
+		// Loops over the remote length; a part the stream array lacks counts as 0.
 		for (int i = 0; i < remoteArr.Length; i++)
 		{
-			int xn = int.Parse(streamArr[i]);
+			int xn = i < streamArr.Length ? int.Parse(streamArr[i]) : 0;
 			int rn = int.Parse(remoteArr[i]);
 			if(xn > rn)
 				return false;
@@ -82,12 +81,13 @@ public class GlobeBriage
 		{
 			if(i == 2)
 				continue;
-			int xn = int.Parse(streamArr[i]);
+			int xn = i < streamArr.Length ? int.Parse(streamArr[i]) : 0;
 			int rn = int.Parse(saveArr[i]);
-			// Only a larger stream part returns true; a smaller part does not stop the loop, so
-			// later parts can still return true.
+			// The first part that differs decides.
 			if(xn > rn)
 				return true;
+			else if(xn < rn)
+				return false;
 		}
 		return false;
 	}

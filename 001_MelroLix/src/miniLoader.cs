@@ -44,7 +44,7 @@ public class miniLoader : MonoBehaviour {
 	void OnGUI () {
 		GUI.DrawTexture (screenRect, bg ,ScaleMode.StretchToFill);
 		GUI.DrawTexture (rect,logo , ScaleMode.ScaleToFit , true);
-		GUI.Label(new Rect(0,Screen.height - 30,Screen.width,-30),tip.ToString(),sk);
+		GUI.Label(new Rect(0,Screen.height - 30,Screen.width,30),tip.ToString(),sk);
 	}
 
 	public void setTip(string tips){

@@ -20,9 +20,10 @@ public class StartAndroid : MonoBehaviour
 
     IEnumerator loadScript()
     {
-        // The file URL is built by hand from the streaming assets path, and the coroutine waits
-        // here until the load finishes before the bundle is read.
-        www = new WWW("file:///" + Application.streamingAssetsPath + @"/Main.assetbundle");
+        // The file URL is built by hand from the streaming assets path, unless that already is a
+        // URL (jar:file:// on Android), and the coroutine waits here until the load finishes before
+        // the bundle is read.
+        www = new WWW((Application.streamingAssetsPath.Contains("://") ? "" : "file:///") + Application.streamingAssetsPath + @"/Main.assetbundle");
         yield return www;
 
         AssetBundle bundle = www.assetBundle;
@@ -33,6 +34,8 @@ public class StartAndroid : MonoBehaviour
         // The bundle's main asset must be a TextAsset whose bytes form an assembly; otherwise the
         // cast yields null and loading fails.
         assembly = Assembly.Load(textAsset.bytes);
+        bundle.Unload(false);
+        www.Dispose();
         Type[] ts = assembly.GetExportedTypes();
         for (int i = 0; i < ts.Length; i++)
         {

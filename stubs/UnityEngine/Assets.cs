@@ -89,6 +89,12 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>Drops the bundle's entries; assets already loaded from it stay.</summary>
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            entries.Clear();
+        }
+
         static Object Make(KeyValuePair<string, byte[]> e)
         {
             string ext = Path.GetExtension(e.Key).ToLowerInvariant();

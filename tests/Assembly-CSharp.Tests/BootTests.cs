@@ -144,6 +144,16 @@ namespace AssemblyCSharp.Tests
 
             Assert.True(Engine.StepUntil(() => logo == null, 0.05f, 25));     // a second after all.tse loaded
             Assert.True(Time.time >= 1f);
+
+            File.Delete(Path.Combine(Download, "a_pp.dp"));     // the next start takes the cached dll
+            Engine.Reset();
+            loader = Boot();
+            Assert.True(RunUntil(() => loader.GetComponent("Main") != null));
+            File.WriteAllText(CachedDll, "cut");                // a cut cached dll is dropped
+            Engine.Reset();
+            Boot();
+            Assert.True(RunUntil(() => GlobeBriage.GetInst().loadingData != null && Tip == StringUtil.GetText("资源初始化失败，请重启再试！")));
+            Assert.False(File.Exists(CachedDll));
         }
 
         [Fact]

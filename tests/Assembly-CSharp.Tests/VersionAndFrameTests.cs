@@ -28,6 +28,7 @@ namespace AssemblyCSharp.Tests
             Assert.False(b.CheckClientHasUpdate(V("1.2.5"), V("1.2.3")));
             Assert.True(b.CheckClientHasUpdate(V("1.3.0"), V("1.2.9")));
             Assert.True(b.CheckClientHasUpdate(V("2.0.0"), V("1.5.0")));
+            Assert.False(b.CheckClientHasUpdate(V("1.5.0"), V("2.0.0")));
             Assert.False(b.CheckClientHasUpdate(V("1.2.0"), V("1.2.0")));
             Assert.True(b.CheckClientHasUpdate(V("1.2"), V("1.2.0")));
             Assert.True(b.CheckClientHasUpdate(V("1.2.0"), V("1")));
