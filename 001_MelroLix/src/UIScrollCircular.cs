@@ -100,13 +100,13 @@ public class UIScrollCircular : MonoBehaviour
                 {
                     if (maxAngle - minAngle > contain)
                     {
-                        trueMinAngle = maxAngle - contain;
+                        trueMinAngle = minAngle + contain;
                         trueMaxAngle = maxAngle;
                     }
                     else
                     {
                         trueMinAngle = maxAngle;
-                        trueMaxAngle = contain - minAngle;
+                        trueMaxAngle = minAngle + contain;
                     }
                 }
                 else
@@ -138,9 +138,11 @@ public class UIScrollCircular : MonoBehaviour
                 }
                 break;
         }
-        // C# % keeps the sign, so results stay within (-360, 360).
-        trueMinAngle = trueMinAngle % 360;
-        trueMaxAngle = trueMaxAngle % 360;
+        // C# % keeps the sign. Both bounds move by the whole turns of the one nearer 0, so the range
+        // keeps its width and currAngle, which is never wrapped, compares with both alike.
+        float turns = Mathf.Abs(trueMinAngle) < Mathf.Abs(trueMaxAngle) ? trueMinAngle - trueMinAngle % 360 : trueMaxAngle - trueMaxAngle % 360;
+        trueMinAngle = trueMinAngle - turns;
+        trueMaxAngle = trueMaxAngle - turns;
     }
     void GetLimitAngle()
     {
@@ -153,8 +155,9 @@ public class UIScrollCircular : MonoBehaviour
             }
             else
             {
-                trueMinLimitAngle = minLimitAngle;
-                trueMaxLimitAngle = maxLimitAngle - (objSize - 1) * intervalAngle;
+                // GetAdsorbentPos tests the bounds mirrored, so here min holds the upper one.
+                trueMinLimitAngle = maxLimitAngle - (objSize - 1) * intervalAngle;
+                trueMaxLimitAngle = minLimitAngle;
             }
 
         }
@@ -216,6 +219,8 @@ public class UIScrollCircular : MonoBehaviour
     public void Drag(Vector2 delta)
     {
         dragDelta = delta;
+        // A drag stops any snap still running; the press reaches the ring only after a drag.
+        moveToAdsorbent = false;
         // Drag moves the ring at once with no range check; bounds apply only during inertia.
         StartMove(GetDeltaIncrement(delta));
     }
@@ -231,7 +236,10 @@ public class UIScrollCircular : MonoBehaviour
             InvokeRepeating("StartMove", 0f, step);
         }
         else
+        {
             CancelInvoke("StartMove");
+            moveToAdsorbent = false;
+        }
     }
     public void Scroll(float delta)
     {

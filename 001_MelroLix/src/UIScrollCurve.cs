@@ -184,8 +184,9 @@ public class UIScrollCurve : MonoBehaviour
         }
         else 
         {
-            // Touching again stops any inertia still running.
+            // Touching again stops any inertia or snap still running.
             CancelInvoke("StartBC");
+            moveToAdsorbent = false;
         }
     }
 
@@ -559,8 +560,8 @@ public class UIScrollCurve : MonoBehaviour
             }
             tempIndex++;
             // Active items take consecutive slots one interval apart. The first active item sits
-            // at currTime - intervalTime, and inactive items take no slot.
-            GetBezierCurvePoint(list, currTime - tempIndex * intervalTime, i);
+            // at currTime, and inactive items take no slot.
+            GetBezierCurvePoint(list, currTime - (tempIndex - 1) * intervalTime, i);
 
             objList[i].obj.transform.localPosition = new Vector3(pos.x, pos.y, objList[i].obj.transform.localPosition.z);
             objList[i].obj.transform.localScale = scale;

@@ -106,6 +106,15 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(3, refresh.count);
             Engine.StepUntil(() => false, 0.05f, 3);
             Assert.Equal(2, finished);
+
+            // A press while the ring snaps back stops the snap.
+            ring.StartMove(-12);
+            ring.Press(false);
+            Engine.StepUntil(() => false, 0.05f, 2);
+            Near(ring.currrentAngle, 173);
+            ring.Press(true);
+            Engine.Step(0.05f);
+            Near(ring.currrentAngle, 173);
             Assert.Empty(logged);
         }
 
@@ -152,6 +161,25 @@ namespace AssemblyCSharp.Tests
                 last = ring.currrentAngle;
             }
             Assert.Equal(60f, ring.currrentAngle);
+
+            // Contain, 0..90: item 2 stays at or above 0, so the ring turns within 60..90.
+            UIScrollCircular wide = Ring(3, r => { r.extended = UIScrollCircular.ExtendedMode.Contain; r.maxAngle = 90; r.initAngle = 90; r.adsorbentAngle = 30; });
+            // Contain, 30..60, narrower than the items: they cover it, so the ring turns within 60..90.
+            UIScrollCircular narrow = Ring(3, r => { r.extended = UIScrollCircular.ExtendedMode.Contain; r.minAngle = 30; r.maxAngle = 60; r.adsorbentAngle = 30; });
+            // Twelve items round the whole circle, 0..90: the ring may turn from 0 to 420.
+            UIScrollCircular full = Ring(12, r => r.maxAngle = 90);
+            Engine.Step(0.05f);
+            wide.Drag(new Vector2(10, 0));
+            narrow.Drag(new Vector2(-10, 0));
+            full.Drag(new Vector2(-100, 0));
+            wide.Press(false);
+            narrow.Press(false);
+            full.Press(false);
+            Engine.StepUntil(() => false, 0.05f, 2);
+            Near(full.currrentAngle, 231);
+            Engine.StepUntil(() => false, 0.05f, 20);
+            Near(wide.currrentAngle, 60);
+            Near(narrow.currrentAngle, 90);
         }
 
         [Fact]
@@ -175,6 +203,16 @@ namespace AssemblyCSharp.Tests
             ring.Press(false);
             Engine.StepUntil(() => false, 0.05f, 20);
             Assert.Equal(30f, ring.currrentAngle);
+
+            // Counter-clockwise, adsorbent 90: the same limits, the items running the other way.
+            UIScrollCircular ccw = Ring(3, r => { r.clockWise = false; r.maxAngle = 90; r.adsorbentAngle = 90; r.isLimitAngle = true; r.minLimitAngle = 10; r.maxLimitAngle = 120; });
+            Engine.StepUntil(() => false, 0.05f, 5);
+            Assert.Equal(10f, ccw.currrentAngle);
+            ccw.Drag(new Vector2(-49, 0));
+            ccw.Drag(new Vector2(-1, 0));
+            ccw.Press(false);
+            Engine.StepUntil(() => false, 0.05f, 20);
+            Assert.Equal(30f, ccw.currrentAngle);
         }
 
         [Fact]
@@ -278,6 +316,16 @@ namespace AssemblyCSharp.Tests
             Near(ring.currrentAngle, 120);
             Assert.True(Engine.StepUntil(() => finished == 2, 0.05f, 100));
             Assert.Equal(270f, ring.currrentAngle);
+
+            // A press and drag while the ring snaps back stop the snap.
+            ring.StartMove(12);
+            Item(0).SendMessage("OnDrag", new Vector2(-1, 0));
+            Item(0).SendMessage("OnPress", false);
+            Engine.StepUntil(() => false, 0.05f, 2);
+            Item(0).SendMessage("OnPress", true);
+            Item(0).SendMessage("OnDrag", new Vector2(-10, 0));
+            Engine.Step(0.05f);
+            Near(ring.currrentAngle, 283.6f);
             Assert.Empty(logged);
         }
 
@@ -374,17 +422,17 @@ namespace AssemblyCSharp.Tests
             EventDelegate.Add(curve.OnFinished, () => events.Add("finished"));
             curve.onChange = go => events.Add(go);
             Engine.Step(0.01f);
-            At(Obj(curve, 0), -0.1f);
-            At(Obj(curve, 2), -0.3f);
+            At(Obj(curve, 0), 0f);
+            At(Obj(curve, 2), -0.2f);
             Assert.Equal(Vector3.zero, Obj(curve, 0).transform.localScale);
 
             curve.OnSetAdsorbentObj(Obj(curve, 1));
             Assert.True(Engine.StepUntil(() => events.Count == 2, 0.01f, 30));
             Assert.Equal(new object[] { "finished", Obj(curve, 1) }, events);
             Assert.Same(Obj(curve, 1), curve.GetAdsorbentObj());
-            At(Obj(curve, 1), 0.4f);
-            At(Obj(curve, 2), 0.3f);
-            Near(Obj(curve, 2).transform.localScale.x, 0.3f);
+            At(Obj(curve, 1), 0.5f);
+            At(Obj(curve, 2), 0.4f);
+            Near(Obj(curve, 2).transform.localScale.x, 0.4f);
 
             UIScrollCurve.CurveObj focus = curve.objList[1], other = curve.objList[0];
             Assert.Equal(30, focus.sprite.depth);
@@ -399,16 +447,24 @@ namespace AssemblyCSharp.Tests
 
             Obj(curve, 1).SendMessage("OnPress", true);
             Obj(curve, 1).SendMessage("OnDrag", new Vector2(10, 0));
-            At(Obj(curve, 1), 0.416f);
+            At(Obj(curve, 1), 0.516f);
             Obj(curve, 1).SendMessage("OnPress", false);
             Engine.Step(0.01f);
-            At(Obj(curve, 1), 0.4322f);
+            At(Obj(curve, 1), 0.5322f);
             Assert.True(Engine.StepUntil(() => events.Count == 4, 0.01f, 200));
             Assert.Equal(new object[] { "finished", Obj(curve, 2) }, events.GetRange(2, 2));
             Assert.Same(Obj(curve, 2), curve.GetAdsorbentObj());
-            At(Obj(curve, 2), 0.4f);
-            Near(Obj(curve, 2).transform.localScale.y, 0.4f);
+            At(Obj(curve, 2), 0.5f);
+            Near(Obj(curve, 2).transform.localScale.y, 0.5f);
             Assert.Equal(Vector3.zero, Obj(curve, 1).transform.localScale);
+
+            // A press while the curve snaps stops the snap.
+            curve.OnSetAdsorbentObj(Obj(curve, 0));
+            Engine.Step(0.01f);
+            At(Obj(curve, 2), 0.45f);
+            Obj(curve, 2).SendMessage("OnPress", true);
+            Engine.Step(0.01f);
+            At(Obj(curve, 2), 0.45f);
             Assert.Empty(logged);
         }
 
@@ -420,16 +476,16 @@ namespace AssemblyCSharp.Tests
             UIScrollCurve extended = Curve(3);
             Engine.Step(0.01f);
             Assert.Equal(Vector3.zero, Obj(contain, 0).transform.localPosition);
-            At(Obj(extended, 0), -0.1f);
+            At(Obj(extended, 0), 0f);
 
             contain.StartBC(false);
             extended.StartBC(false);
             Engine.Step(0.01f);
-            At(Obj(contain, 0), 0.9f);
-            At(Obj(contain, 2), 0.7f);
+            At(Obj(contain, 0), 1f);
+            At(Obj(contain, 2), 0.8f);
             contain.StartBC(true);
             Engine.Step(0.01f);
-            At(Obj(contain, 0), 0.9f);
+            At(Obj(contain, 0), 1f);
 
             // Extended runs 0..1.2: a release near its end leaves it in four ticks and snaps back.
             int finished = 0;
@@ -438,11 +494,11 @@ namespace AssemblyCSharp.Tests
             Obj(extended, 0).SendMessage("OnPress", false);
             Assert.True(Engine.StepUntil(() => finished == 1, 0.01f, 25));
             Assert.Same(Obj(extended, 2), extended.GetAdsorbentObj());
-            At(Obj(extended, 2), 0.4f);
+            At(Obj(extended, 2), 0.5f);
 
             extended.StartBC(true);
             Engine.Step(0.01f);
-            At(Obj(extended, 0), -0.1f);
+            At(Obj(extended, 0), 0f);
             Assert.Empty(logged);
         }
 
@@ -460,14 +516,14 @@ namespace AssemblyCSharp.Tests
             Engine.Step(0.01f);
             Assert.Equal(new Vector2(-568, -320), curve.list[0].keyPointPos);
             Assert.Equal(new Vector2(-468, -220), curve.list[1].keyPointPos);
-            Near(Obj(curve, 0).transform.localPosition.x, -568 - 30);
-            Near(Obj(curve, 2).transform.localPosition.x, -568 - 60);
+            Near(Obj(curve, 0).transform.localPosition.x, -568);
+            Near(Obj(curve, 2).transform.localPosition.x, -568 - 30);
             Assert.Equal(Vector3.zero, Obj(curve, 1).transform.localPosition);
 
             curve.OnSetAdsorbentObj(2);
             Engine.StepUntil(() => false, 0.01f, 20);
             Assert.Same(Obj(curve, 2), curve.GetAdsorbentObj());
-            Near(Obj(curve, 2).transform.localPosition.x, -568 + 150);
+            Near(Obj(curve, 2).transform.localPosition.x, -568 + 180);
             Assert.Equal(30, curve.objList[2].sprite.depth);
             Assert.Equal(10, curve.objList[0].sprite.depth);
             Assert.Equal(1, curve.objList[1].sprite.depth);
@@ -491,7 +547,7 @@ namespace AssemblyCSharp.Tests
             Assert.Single(logged);
             Assert.StartsWith("Error: 关键点个数不足", logged[0]);
             Engine.StepUntil(() => false, 0.01f, 5);
-            At(Obj(curve, 0), -0.1f);
+            At(Obj(curve, 0), 0f);
             Assert.Single(logged);
         }
     }
