@@ -52,6 +52,7 @@ public class TablePosChangeOffset : MonoBehaviour
     {
         if (enable && table != null) 
         {
+            table.onReposition -= OnReposition;
             table.onReposition += OnReposition;
         }
     }
@@ -66,14 +67,31 @@ public class TablePosChangeOffset : MonoBehaviour
 
         if (trans == null)
         {
-            trans = target;
+            trans = target != null ? target : transform;
         }
         //初始化坐标
         pos = trans.position;
 
         if (table != null)
         {
+            table.onReposition -= OnReposition;
             table.onReposition += OnReposition;
+        }
+    }
+
+    void OnDisable()
+    {
+        if (table != null)
+        {
+            table.onReposition -= OnReposition;
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (tween != null)
+        {
+            tween.onEnable -= OnTweenEnable;
         }
     }
 
@@ -81,11 +99,12 @@ public class TablePosChangeOffset : MonoBehaviour
     {   
         if (table.repositionNow)
         {
-            // Offset is the target's total movement since OnEnable; e.g. target moved from y=0 to
-            // y=40, so the table shifts down 40.
+            // Offset is the target's movement since the last shift (or OnEnable); e.g. target moved
+            // from y=0 to y=40, so the table shifts down 40.
             tempPos = trans.position - pos;
 
             tableTrans.position -= tempPos;
+            pos = trans.position;
 
             // After the tween stops, stop listening so later rearrangements are not shifted.
             if (tween.enabled == false)

@@ -69,7 +69,7 @@ public class UIAlignment : MonoBehaviour
     void OnScreenResize()
     {
         // mStarted keeps resize events from aligning before Start has looked up the camera.
-        if (mStarted && runOnlyOnce)
+        if (mStarted && runOnlyOnce && uiCamera != null)
         {
             posZ = mTran.position.z;
             SetCameraCenter();
@@ -90,7 +90,7 @@ public class UIAlignment : MonoBehaviour
 
     void Update()
     {
-        if (style == Style.None) return;
+        if (style == Style.None || uiCamera == null) return;
         SetCameraCenter();
         // This also refreshes the bounds field that GetOffset reads, so it must run before
         // GetOffset.

@@ -122,7 +122,7 @@ public class UIObject : MonoBehaviour
                 if (len == 0) continue;
                 MethodInfo getVal = vt.GetMethod("GetValue", new[] { typeof(int) });
                 object mono = getVal.Invoke(value, new object[] { 0 });
-                if (mono == null && len > 2)
+                if (mono == null && len > 1)
                 {//如果第一个空了，尝试第二个，优化错误率
                     mono = getVal.Invoke(value, new object[] { 1 });
                 }
@@ -165,7 +165,7 @@ public class UIObject : MonoBehaviour
             }
             else if (vt.IsValueType || vt.Equals(typeof(string)))
             {
-                conn.value = Convert.ToString(value);
+                conn.value = ConverterToString(value);
             }
             else if (vt.IsSerializable)
             {
@@ -185,6 +185,7 @@ public class UIObject : MonoBehaviour
             connection conn = new connection();
             conn.variableName = fInfo.Name;
             object value = fInfo.GetValue(_obj);
+            if (value == null) continue;
             childConns.Add(conn);//此处保证了childConns为一维数组,conns为记录GameObject类型进行创建后的分类
             int index = childConns.IndexOf(conn);
             if (index >= 0)
@@ -198,7 +199,7 @@ public class UIObject : MonoBehaviour
                 if (len == 0) continue;
                 MethodInfo getVal = vt.GetMethod("GetValue", new[] { typeof(int) });
                 object mono = getVal.Invoke(value, new object[] { 0 });
-                if (mono == null && len > 2)
+                if (mono == null && len > 1)
                 {//如果第一个空了，尝试第二个，优化错误率
                     mono = getVal.Invoke(value, new object[] { 1 });
                 }
@@ -241,7 +242,7 @@ public class UIObject : MonoBehaviour
             }
             else if (vt.IsValueType || vt.Equals(typeof(string)))
             {
-                conn.value = Convert.ToString(value);
+                conn.value = ConverterToString(value);
             }
             else if (vt.IsSerializable)
             {
@@ -281,9 +282,38 @@ public class UIObject : MonoBehaviour
         {
             MethodInfo getVal = arrayType.GetMethod("GetValue", new[] { typeof(int) });
             object toObj = getVal.Invoke(obj, new object[] { i });
-            objArray.SetValue(Convert.ToString(toObj), i);
+            objArray.SetValue(ConverterToString(toObj), i);
         }
         return objArray;
+    }
+
+    /// <summary>
+    /// Vectors and colours are written with every digit ("R"), in the same form as their ToString,
+    /// which rounds (to 0.1 or 0.001); ConvereterToValueType reads both.
+    /// </summary>
+    private string ConverterToString(object value)
+    {
+        if (value is Vector2)
+        {
+            Vector2 v = (Vector2)value;
+            return string.Format("({0:R}, {1:R})", v.x, v.y);
+        }
+        else if (value is Vector3)
+        {
+            Vector3 v = (Vector3)value;
+            return string.Format("({0:R}, {1:R}, {2:R})", v.x, v.y, v.z);
+        }
+        else if (value is Vector4)
+        {
+            Vector4 v = (Vector4)value;
+            return string.Format("({0:R}, {1:R}, {2:R}, {3:R})", v.x, v.y, v.z, v.w);
+        }
+        else if (value is Color)
+        {
+            Color c = (Color)value;
+            return string.Format("RGBA({0:R}, {1:R}, {2:R}, {3:R})", c.r, c.g, c.b, c.a);
+        }
+        return Convert.ToString(value);
     }
 
     /// <summary>
@@ -422,6 +452,10 @@ public class UIObject : MonoBehaviour
         {
             string[] temp = str.Replace("RGBA(", string.Empty).Replace(")", string.Empty).Split(",".ToCharArray());
             return new Color(float.Parse(temp[0]), float.Parse(temp[1]), float.Parse(temp[2]), float.Parse(temp[3]));
+        }
+        else if (t.IsEnum)
+        {
+            return Enum.Parse(t, str);
         }
         return str;
     }

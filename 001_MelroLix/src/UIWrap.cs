@@ -84,7 +84,7 @@ public class UIWrap : MonoBehaviour
                 {
                     newPos.y = center.y;
                 }
-            	newPos.z = transform.localPosition.z;
+            	newPos.z = transform.position.z;
                 transform.position = newPos;
 
 

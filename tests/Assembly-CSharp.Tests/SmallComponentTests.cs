@@ -128,24 +128,37 @@ namespace AssemblyCSharp.Tests
         {
             UITweener tween = Make<UITweener>("Header", null, t => t.duration = 1f);
             UITable table = Make<UITable>("Table");
-            Make<TablePosChangeOffset>("Offset", null, o => (o.table, o.target) = (table, tween.transform));
+            Make<TablePosChangeOffset>("Self", null, o => (o.table, o.tween) = (table, tween));   // no target: itself
+            TablePosChangeOffset offset = Make<TablePosChangeOffset>("Offset", null, o => (o.table, o.target) = (table, tween.transform));
             Engine.Step(0.1f);
             tween.transform.position = new Vector3(0f, 40f, 0f);
             table.repositionNow = true;
             Engine.Step(0.1f);
             table.Reposition();                       // not asked for: no shift
             Assert.Equal(-40f, table.transform.position.y, 3);
+            tween.enabled = false;                    // restarted: still one shift per move
+            tween.enabled = true;
             Engine.Step(1f);                          // the tween ends
+            tween.transform.position = new Vector3(0f, 60f, 0f);
             table.repositionNow = true;
-            Engine.Step(0.1f);                        // the last shift, then it stops listening
-            Assert.Equal(-80f, table.transform.position.y, 3);
+            Engine.Step(0.1f);                        // the last shift, by the move since the last one, then it stops listening
+            Assert.Equal(-60f, table.transform.position.y, 3);
             table.repositionNow = true;
             Engine.Step(0.1f);
-            Assert.Equal(-80f, table.transform.position.y, 3);
+            Assert.Equal(-60f, table.transform.position.y, 3);
             tween.enabled = true;                     // listens again
+            tween.transform.position = new Vector3(0f, 70f, 0f);
             table.repositionNow = true;
             Engine.Step(0.1f);
-            Assert.Equal(-120f, table.transform.position.y, 3);
+            Assert.Equal(-70f, table.transform.position.y, 3);
+            tween.enabled = true;
+            Object.Destroy(offset);                   // gone: no more shifts
+            Engine.Step(0.1f);
+            tween.enabled = true;
+            tween.transform.position = new Vector3(0f, 90f, 0f);
+            table.repositionNow = true;
+            Engine.Step(0.1f);
+            Assert.Equal(-70f, table.transform.position.y, 3);
             Assert.Empty(errors);
         }
 
@@ -318,6 +331,7 @@ namespace AssemblyCSharp.Tests
                 r.realmNodeList.Add(new RealmNodeObj.RealmNode { realmIndex = 3, realmObj = a, nodeObj = new[] { b, c } });
                 r.realmNodeList.Add(new RealmNodeObj.RealmNode { realmIndex = 4, realmObj = b, nodeObj = new GameObject[0] });
                 r.completeRealmNodeList.Add(new RealmNodeObj.RealmNode { realmIndex = 5, realmObj = c, nodeObj = new[] { a } });
+                r.completeRealmNodeList.Add(new RealmNodeObj.RealmNode { realmIndex = 6 });   // a null array
             });
             UIObject uio = Make<UIObject>("Record");
             uio.ParseConection(source);
@@ -330,6 +344,7 @@ namespace AssemblyCSharp.Tests
                 copy.completeRealmNodeList[0].realmIndex, copy.completeRealmNodeList[0].realmObj));
             Assert.Equal(new[] { b, c }, list[0].nodeObj);
             Assert.Equal(new[] { a }, copy.completeRealmNodeList[0].nodeObj);
+            Assert.Equal((6, null), (copy.completeRealmNodeList[1].realmIndex, copy.completeRealmNodeList[1].nodeObj));
             Assert.Empty(copy.currentRealmNodeList);
             Engine.Step(0.1f);
             Assert.True(uio == null);
@@ -341,7 +356,7 @@ namespace AssemblyCSharp.Tests
             UISlider slider = Make<UISlider>("Slider");
             UIToggle t1 = Make<UIToggle>("T1"), t2 = Make<UIToggle>("T2");
             UIDivisionSlider source = Make<UIDivisionSlider>("Source", null, d => (d.slider, d.list, d.firstValue, d.endValue) = (slider, new List<UIToggle> { t1, t2 }, 0.25f, 0.75f));
-            Vector3[] centers = { new Vector3(1f, 2f, 3f), new Vector3(-1f, 0f, 0.5f) };
+            Vector3[] centers = { new Vector3(1f, 2f, 3f), new Vector3(-1f, 0f, 0.25f) };
             PISObject pis = Make<PISObject>("Pis", null, p => (p.lightmapoffset, p.childBoundsCenter) = (new Vector4(1f, 2f, 3f, 4f), centers));
             GameObject target = Child("Target");
             target.AddComponent<UIObject>().ParseConection(source);
@@ -357,6 +372,10 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(centers, existing.childBoundsCenter);
             Assert.Null(UIObject.AddAndCreateConnection<UISprite>(null));
             Assert.NotNull(UIObject.AddAndCreateConnection<UISprite>(Child("Bare")));
+            UIObject wrapRecord = Child("WrapRecord").AddComponent<UIObject>();
+            wrapRecord.ParseConection(Make<UIWrap>("Wrap", null, w => (w.style, w.offSet) = (UIWrap.Style.Vertical, new Vector2(0.25f, -1.125f))));
+            UIWrap wrap = UIObject.AddAndCreateConnection<UIWrap>(Child("Wrapped"), wrapRecord);
+            Assert.Equal((UIWrap.Style.Vertical, 0.25f, -1.125f), (wrap.style, wrap.offSet.x, wrap.offSet.y));
         }
 
         [Fact]
