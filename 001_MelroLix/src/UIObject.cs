@@ -293,26 +293,10 @@ public class UIObject : MonoBehaviour
     /// </summary>
     private string ConverterToString(object value)
     {
-        if (value is Vector2)
-        {
-            Vector2 v = (Vector2)value;
-            return string.Format("({0:R}, {1:R})", v.x, v.y);
-        }
-        else if (value is Vector3)
-        {
-            Vector3 v = (Vector3)value;
-            return string.Format("({0:R}, {1:R}, {2:R})", v.x, v.y, v.z);
-        }
-        else if (value is Vector4)
-        {
-            Vector4 v = (Vector4)value;
-            return string.Format("({0:R}, {1:R}, {2:R}, {3:R})", v.x, v.y, v.z, v.w);
-        }
-        else if (value is Color)
-        {
-            Color c = (Color)value;
-            return string.Format("RGBA({0:R}, {1:R}, {2:R}, {3:R})", c.r, c.g, c.b, c.a);
-        }
+        if (value is Vector2) return ((Vector2)value).ToString("R");
+        if (value is Vector3) return ((Vector3)value).ToString("R");
+        if (value is Vector4) return ((Vector4)value).ToString("R");
+        if (value is Color) return ((Color)value).ToString("R");
         return Convert.ToString(value);
     }
 
