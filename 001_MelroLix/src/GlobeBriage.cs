@@ -56,11 +56,11 @@ public class GlobeBriage
 		// Loops over the remote length; a part the stream array lacks counts as 0.
 		for (int i = 0; i < remoteArr.Length; i++)
 		{
-			int xn = i < streamArr.Length ? int.Parse(streamArr[i]) : 0;
-			int rn = int.Parse(remoteArr[i]);
-			if(xn > rn)
+			int streamPart = i < streamArr.Length ? int.Parse(streamArr[i]) : 0;
+			int remotePart = int.Parse(remoteArr[i]);
+			if(streamPart > remotePart)
 				return false;
-			else if(xn < rn)
+			else if(streamPart < remotePart)
 				return true;
 		}
 		return false;
@@ -81,12 +81,12 @@ public class GlobeBriage
 		{
 			if(i == 2)
 				continue;
-			int xn = i < streamArr.Length ? int.Parse(streamArr[i]) : 0;
-			int rn = int.Parse(saveArr[i]);
+			int streamPart = i < streamArr.Length ? int.Parse(streamArr[i]) : 0;
+			int savePart = int.Parse(saveArr[i]);
 			// The first part that differs decides.
-			if(xn > rn)
+			if(streamPart > savePart)
 				return true;
-			else if(xn < rn)
+			else if(streamPart < savePart)
 				return false;
 		}
 		return false;
