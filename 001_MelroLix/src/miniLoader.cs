@@ -7,7 +7,7 @@ public class miniLoader : MonoBehaviour {
 
 	private Rect rect;
 	
-	GUIStyle sk ;
+	GUIStyle tipStyle ;
 	Rect screenRect;
 
 	StringBuilder tip;
@@ -15,10 +15,10 @@ public class miniLoader : MonoBehaviour {
 	void Start () {
 		tip = new StringBuilder(string.Empty);
 
-		sk = new GUIStyle ();
-		sk.alignment = TextAnchor.MiddleCenter;
-		sk.normal.textColor = Color.white;
-		sk.fontSize = 20;
+		tipStyle = new GUIStyle ();
+		tipStyle.alignment = TextAnchor.MiddleCenter;
+		tipStyle.normal.textColor = Color.white;
+		tipStyle.fontSize = 20;
 
 		if (logo == null) {
 			logo = Resources.Load ("splash") as Texture;
@@ -44,7 +44,7 @@ public class miniLoader : MonoBehaviour {
 	void OnGUI () {
 		GUI.DrawTexture (screenRect, bg ,ScaleMode.StretchToFill);
 		GUI.DrawTexture (rect,logo , ScaleMode.ScaleToFit , true);
-		GUI.Label(new Rect(0,Screen.height - 30,Screen.width,30),tip.ToString(),sk);
+		GUI.Label(new Rect(0,Screen.height - 30,Screen.width,30),tip.ToString(),tipStyle);
 	}
 
 	public void setTip(string tips){
