@@ -226,15 +226,15 @@ public class GameLoader : MonoBehaviour {
 			CurrShowTips ="ファイルの解析に失敗しました！";
 		} else {
 			var txt = www.text;
-			string[] strArr = txt.Split ('\n');
+			string[] lines = txt.Split ('\n');
 
-			verInFile = strArr[0];
+			verInFile = lines[0];
 
-			var tempStrArr = verInFile.Split ('.');
-			if(tempStrArr.Length < 3)
+			var verParts = verInFile.Split ('.');
+			if(verParts.Length < 3)
 				return;
 
-			clientVersion_pre = tempStrArr;
+			clientVersion_pre = verParts;
 
 			if (PlayerPrefs.HasKey ("lastVerInFile")) {
 				var lastVerInFile = PlayerPrefs.GetString ("lastVerInFile");
@@ -494,15 +494,15 @@ public class GameLoader : MonoBehaviour {
 		lock ("save") {
 			try {
 
-				string tempPath  = Path.Combine(cachepath, path);
+				string filePath  = Path.Combine(cachepath, path);
 
-				string newPath = Path.GetDirectoryName(tempPath);
+				string dirPath = Path.GetDirectoryName(filePath);
 
-				CreateDirectory(newPath);
-				if(File.Exists(tempPath))
-					File.Delete(tempPath);
+				CreateDirectory(dirPath);
+				if(File.Exists(filePath))
+					File.Delete(filePath);
 
-				using(FileStream file = File.Create(tempPath)){
+				using(FileStream file = File.Create(filePath)){
 					file.Write(data, 0, data.Length);
 					file.Dispose();
 				}
@@ -592,9 +592,9 @@ public class GameLoader : MonoBehaviour {
 
 	void CreateGameTips(){
 
-		var obj = Resources.Load("Res/ArtRes/UIRes/Public/Prefab/UI/GameTips") as UnityEngine.GameObject;
+		var tipsPrefab = Resources.Load("Res/ArtRes/UIRes/Public/Prefab/UI/GameTips") as UnityEngine.GameObject;
 		
-		tips = GameObject.Instantiate(obj) as GameObject;
+		tips = GameObject.Instantiate(tipsPrefab) as GameObject;
 		tips.transform.parent = rootUICamera.transform;
 		tips.transform.position = Vector3.zero;
 		tips.transform.localScale = Vector3.one;
