@@ -239,9 +239,6 @@ public class GameLoader : MonoBehaviour {
 			if (PlayerPrefs.HasKey ("lastVerInFile")) {
 				var lastVerInFile = PlayerPrefs.GetString ("lastVerInFile");
 
-				var tempArr = lastVerInFile.Split ('.');
-				var arr = verInFile.Split ('.');
-
 				bool isDeleteCache = !lastVerInFile.Equals(verInFile);
 
 				Debug.LogError (lastVerInFile+"--------"+verInFile);
