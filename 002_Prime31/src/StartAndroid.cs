@@ -36,10 +36,10 @@ public class StartAndroid : MonoBehaviour
         assembly = Assembly.Load(textAsset.bytes);
         bundle.Unload(false);
         www.Dispose();
-        Type[] ts = assembly.GetExportedTypes();
-        for (int i = 0; i < ts.Length; i++)
+        Type[] types = assembly.GetExportedTypes();
+        for (int i = 0; i < types.Length; i++)
         {
-            Debug.Log(ts[i].FullName);
+            Debug.Log(types[i].FullName);
         }
         // Type lookup must go through the loaded assembly, since Type.GetType only searches
         // already loaded assemblies.
