@@ -121,24 +121,24 @@ public class UIObject : MonoBehaviour
                 int len = (int)vt.InvokeMember("Length", BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty, null, value, null);
                 if (len == 0) continue;
                 MethodInfo getVal = vt.GetMethod("GetValue", new[] { typeof(int) });
-                object mono = getVal.Invoke(value, new object[] { 0 });
-                if (mono == null && len > 1)
+                object element = getVal.Invoke(value, new object[] { 0 });
+                if (element == null && len > 1)
                 {//如果第一个空了，尝试第二个，优化错误率
-                    mono = getVal.Invoke(value, new object[] { 1 });
+                    element = getVal.Invoke(value, new object[] { 1 });
                 }
-                if (mono == null) continue;
-                Type monoType = mono.GetType();
-                if (monoType.IsSubclassOf(typeof(UnityEngine.Object)))
+                if (element == null) continue;
+                Type elementType = element.GetType();
+                if (elementType.IsSubclassOf(typeof(UnityEngine.Object)))
                 {
-                    conn.UObjs = ConverterArray(monoType, value);
+                    conn.UObjs = ConverterArray(elementType, value);
                 }
-                else if (monoType.IsValueType || monoType.Equals(typeof(string)))
+                else if (elementType.IsValueType || elementType.Equals(typeof(string)))
                 {
-                    conn.values = ConverterArray(monoType, value, true);
+                    conn.values = ConverterArray(elementType, value, true);
                 }
-                else if (monoType.IsSerializable)
+                else if (elementType.IsSerializable)
                 {
-                    conn.NestedArray = parseNested(monoType, value, true);
+                    conn.NestedArray = parseNested(elementType, value, true);
                 }
             }
             else if (vt.IsGenericType)
@@ -198,24 +198,24 @@ public class UIObject : MonoBehaviour
                 int len = (int)vt.InvokeMember("Length", BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty, null, value, null);
                 if (len == 0) continue;
                 MethodInfo getVal = vt.GetMethod("GetValue", new[] { typeof(int) });
-                object mono = getVal.Invoke(value, new object[] { 0 });
-                if (mono == null && len > 1)
+                object element = getVal.Invoke(value, new object[] { 0 });
+                if (element == null && len > 1)
                 {//如果第一个空了，尝试第二个，优化错误率
-                    mono = getVal.Invoke(value, new object[] { 1 });
+                    element = getVal.Invoke(value, new object[] { 1 });
                 }
-                if (mono == null) continue;
-                Type monoType = mono.GetType();
-                if (monoType.IsSubclassOf(typeof(UnityEngine.Object)))
+                if (element == null) continue;
+                Type elementType = element.GetType();
+                if (elementType.IsSubclassOf(typeof(UnityEngine.Object)))
                 {
-                    conn.UObjs = ConverterArray(monoType, value);
+                    conn.UObjs = ConverterArray(elementType, value);
                 }
-                else if (monoType.IsValueType || monoType.Equals(typeof(string)))
+                else if (elementType.IsValueType || elementType.Equals(typeof(string)))
                 {
-                    conn.values = ConverterArray(monoType, value, true);
+                    conn.values = ConverterArray(elementType, value, true);
                 }
-                else if (monoType.IsSerializable)
+                else if (elementType.IsSerializable)
                 {
-                    conn.NestedArray = parseNested(monoType, value, true);
+                    conn.NestedArray = parseNested(elementType, value, true);
                 }
             }
             else if (vt.IsGenericType)
@@ -326,8 +326,8 @@ public class UIObject : MonoBehaviour
         object resObj = Activator.CreateInstance(arrayType, new object[] { objs.Length });
         for (int i = 0; i < objs.Length; i++)
         {
-            MethodInfo svm = arrayType.GetMethod("SetValue", new[] { typeof(object), typeof(int) });
-            svm.Invoke(resObj, new object[] { objs[i], i });
+            MethodInfo setVal = arrayType.GetMethod("SetValue", new[] { typeof(object), typeof(int) });
+            setVal.Invoke(resObj, new object[] { objs[i], i });
         }
         return resObj;
     }
@@ -338,8 +338,8 @@ public class UIObject : MonoBehaviour
         object resObj = Activator.CreateInstance(arrayType, new object[] { objs.Length });
         for (int i = 0; i < objs.Length; i++)
         {
-            MethodInfo svm = arrayType.GetMethod("SetValue", new[] { typeof(object), typeof(int) });
-            svm.Invoke(resObj, new object[] { ConvereterToValueType(gt, objs[i]), i });
+            MethodInfo setVal = arrayType.GetMethod("SetValue", new[] { typeof(object), typeof(int) });
+            setVal.Invoke(resObj, new object[] { ConvereterToValueType(gt, objs[i]), i });
         }
         return resObj;
     }
