@@ -1132,21 +1132,21 @@ public class UIMix : MonoBehaviour
             return color;
         }
         int closed = 0;
-        int num = lastIndex;
-        while (num >= 0) 
+        int index = lastIndex;
+        while (index >= 0) 
 		{
-            char ch = text[num];
-            if (ch == ']' && num - 2 >= 0)
+            char ch = text[index];
+            if (ch == ']' && index - 2 >= 0)
             {
-                if (text[num - 1] == '-' && text[num - 2] == '[')
+                if (text[index - 1] == '-' && text[index - 2] == '[')
                 {
-                    num = num - 3;
+                    index = index - 3;
                     closed++;
                     continue;
                 }
-                else if (num - 7 >= 0 && text[num - 7] == '[')
+                else if (index - 7 >= 0 && text[index - 7] == '[')
                 {
-                    string subStr = text.Substring(num - 7, 8);
+                    string subStr = text.Substring(index - 7, 8);
                     if (IsColorStr(subStr))
                     {
                         if (closed > 0)
@@ -1159,12 +1159,12 @@ public class UIMix : MonoBehaviour
                             newColor.a = color.a;
                             return newColor;
                         }
-                        num = num - 8;
+                        index = index - 8;
                         continue;
                     }
                 }
             }
-            num--;
+            index--;
         }
 
         return color;
@@ -1180,21 +1180,21 @@ public class UIMix : MonoBehaviour
 		{
             return string.Empty;
         }
-        string tmp = string.Empty;
+        string colorTags = string.Empty;
         int style = 0;
-        bool isHasFlag = false;
+        bool hasOpenColor = false;
         int len = text.Length;
-        int num = lastIndex;
-        while (num < len) 
+        int index = lastIndex;
+        while (index < len) 
 		{
-            if (text[num] == '[' && num + 2 < len) 
+            if (text[index] == '[' && index + 2 < len) 
 			{
-                if (text[num + 1] == '-' && text[num + 2] == ']') 
+                if (text[index + 1] == '-' && text[index + 2] == ']') 
 				{
-                    num = num + 3;
-                    if (isHasFlag) 
+                    index = index + 3;
+                    if (hasOpenColor) 
 					{
-                        isHasFlag = false;
+                        hasOpenColor = false;
                     }
                     else 
 					{
@@ -1202,39 +1202,39 @@ public class UIMix : MonoBehaviour
                     }
                     continue;
                 }
-                else if (num + 7 < len)
+                else if (index + 7 < len)
                 {
-                    if (text[num + 7] == ']')
+                    if (text[index + 7] == ']')
                     {
-                        string subStr = text.Substring(num, 8);
+                        string subStr = text.Substring(index, 8);
                         if (IsColorStr(subStr))
                         {
-                            num += 8;
-                            isHasFlag = true;
+                            index += 8;
+                            hasOpenColor = true;
                             continue;
                         }
                     }
                 }
             }
-            num++;
+            index++;
         }
         int currStyle = 0;
         int closed = 0;
-        num = lastIndex;
-        while (num >= 0) 
+        index = lastIndex;
+        while (index >= 0) 
 		{
-            char ch = text[num];
-            if (ch == ']' && num - 2 >= 0)
+            char ch = text[index];
+            if (ch == ']' && index - 2 >= 0)
             {
-                if (text[num - 1] == '-' && text[num - 2] == '[')
+                if (text[index - 1] == '-' && text[index - 2] == '[')
                 {
-                    num = num - 3;
+                    index = index - 3;
                     closed++;
                     continue;
                 }
-                else if (num - 7 >= 0 && text[num - 7] == '[')
+                else if (index - 7 >= 0 && text[index - 7] == '[')
                 {
-                    string subStr = text.Substring(num - 7, 8);
+                    string subStr = text.Substring(index - 7, 8);
                     if (IsColorStr(subStr))
                     {
                         if (closed > 0)
@@ -1243,21 +1243,21 @@ public class UIMix : MonoBehaviour
                         }
                         else
                         {
-                            tmp = subStr + tmp;
+                            colorTags = subStr + colorTags;
                             if (currStyle > style)
                             {
                                 break;
                             }
                         }
-                        num = num - 8;
+                        index = index - 8;
                         continue;
                     }
                 }
             }
-            num--;
+            index--;
         }
 
-        return tmp;
+        return colorTags;
     }
 
     bool IsValidText(string text) 
