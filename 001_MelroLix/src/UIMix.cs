@@ -707,31 +707,31 @@ public class UIMix : MonoBehaviour
             if (lastIndex == m.Index)
             {
                 List<Message> messageList = null;
-                string tempStr = m.Groups[1].Value;
-                if (!string.IsNullOrEmpty(tempStr))
+                string messagesText = m.Groups[1].Value;
+                if (!string.IsNullOrEmpty(messagesText))
                 {
                     // Several messages are separated by '|', and each one's fields by ','.
-                    string[] messageArr = tempStr.Split('|');
+                    string[] messageArr = messagesText.Split('|');
                     for (int j = 0; j < messageArr.Length; j++)
                     {
                         string message = messageArr[j];
-                        string[] messageArr1 = message.Split(',');
+                        string[] messageFields = message.Split(',');
                         // Entries with fewer than two fields are ignored; the first field must
                         // name a UIButtonMessage.Trigger exactly, or Enum.Parse throws.
-                        if (messageArr1.Length >= 2)
+                        if (messageFields.Length >= 2)
                         {
-                            UIButtonMessage.Trigger trigger = (UIButtonMessage.Trigger)System.Enum.Parse(typeof(UIButtonMessage.Trigger), messageArr1[0]);
+                            UIButtonMessage.Trigger trigger = (UIButtonMessage.Trigger)System.Enum.Parse(typeof(UIButtonMessage.Trigger), messageFields[0]);
                             if (messageList == null)
                             {
                                 messageList = new List<Message>();
                             }
                             Message messageInfo = new Message();
                             messageInfo.trigger = trigger;
-                            messageInfo.functionName = messageArr1[1];
+                            messageInfo.functionName = messageFields[1];
                             messageInfo.parameters = new List<string>();
-                            for (int k = 2; k < messageArr1.Length; k++)
+                            for (int k = 2; k < messageFields.Length; k++)
                             {
-                                messageInfo.parameters.Add(messageArr1[k]);
+                                messageInfo.parameters.Add(messageFields[k]);
                             }
                             messageList.Add(messageInfo);
                         }
@@ -741,8 +741,8 @@ public class UIMix : MonoBehaviour
                 // 5 is the length of "{Mg:" plus "}", giving the offset of the content inside the
                 // full text for colour lookups.
                 int spriteStartIndex = startIndex + lastIndex + m.Groups[1].Length + 5;
-                string atlastPath = m.Groups[2].Value;
-                SetInfoByTexture(spriteStartIndex, ref rowIndex, ref columnIndex, font, atlastPath, fontSize, messageList);
+                string content = m.Groups[2].Value;
+                SetInfoByTexture(spriteStartIndex, ref rowIndex, ref columnIndex, font, content, fontSize, messageList);
                 lastIndex += m.Value.Length;
             }
         }
@@ -801,23 +801,23 @@ public class UIMix : MonoBehaviour
                 }
                 else if (subMc.Count > 0)
                 {
-                    float tempWidth = 0;
+                    float tagWidth = 0;
                     if (subMc[0].Groups[1].Value.Length > 0)
                     {
-                        tempWidth = float.Parse(subMc[0].Groups[1].Value);
+                        tagWidth = float.Parse(subMc[0].Groups[1].Value);
                     }
-                    float tempHeight = 0;
+                    float tagHeight = 0;
                     if (subMc[0].Groups[2].Value.Length > 0)
                     {
-                        tempHeight = float.Parse(subMc[0].Groups[2].Value);
+                        tagHeight = float.Parse(subMc[0].Groups[2].Value);
                     }
-                    if (tempWidth == 0 || tempHeight == 0)
+                    if (tagWidth == 0 || tagHeight == 0)
                     {
                         spriteSize = GetSpriteDefaultPrintSize(m.Groups[2].Value, fontSize);
                     }
                     else
                     {
-                        spriteSize = new Vector3(tempWidth, tempHeight, spriteSize.z);
+                        spriteSize = new Vector3(tagWidth, tagHeight, spriteSize.z);
                     }
                 }
 
@@ -870,13 +870,13 @@ public class UIMix : MonoBehaviour
                 string atlasName = string.Empty;
                 string spriteName = string.Empty;
                 GetAtlasAndSprite(m.Groups[2].Value, out atlasName, out spriteName);
-                UIAtlas tempAtlas = GetAtlasAsset(atlasName);
-                Color tempColor = Color.white;
+                UIAtlas atlas = GetAtlasAsset(atlasName);
+                Color spriteColor = Color.white;
                 // With dontChangedTextureColor off, the sprite takes the colour of the nearest
                 // colour tag before it.
                 if (!dontChangedTextureColor)
                 {
-                    tempColor = GetDefalutColorByIndex(startIndex + lastIndex);
+                    spriteColor = GetDefalutColorByIndex(startIndex + lastIndex);
                 }
 
                 //动画
@@ -900,7 +900,7 @@ public class UIMix : MonoBehaviour
                     }
                 }
 
-                SetSpriteChildInfo(rowIndex, columnIndex, tempAtlas, spriteName, spriteSize, tempColor, aniamtion, animationFps, animationPrefix, messageList);
+                SetSpriteChildInfo(rowIndex, columnIndex, atlas, spriteName, spriteSize, spriteColor, aniamtion, animationFps, animationPrefix, messageList);
                 lastIndex += m.Value.Length;
                 columnIndex++;
             }
@@ -910,9 +910,9 @@ public class UIMix : MonoBehaviour
         {
             string end = text.Substring(lastIndex, text.Length - lastIndex);
             // Trailing text containing "RGBA(" is not laid out at all.
-            string patternStr1 = @"RGBA\(([0-9]{0,5})";
-            MatchCollection mc1 = Regex.Matches(end, patternStr1, RegexOptions.IgnoreCase);
-            if (mc1.Count == 0)
+            string rgbaPattern = @"RGBA\(([0-9]{0,5})";
+            MatchCollection rgbaMatches = Regex.Matches(end, rgbaPattern, RegexOptions.IgnoreCase);
+            if (rgbaMatches.Count == 0)
             {
                 SetInfoByWraped(startIndex + lastIndex, ref rowIndex, ref columnIndex, font, end, fontSize, messageList);
             }
@@ -1005,7 +1005,7 @@ public class UIMix : MonoBehaviour
                 {
                     // Measured with FontSize, not fontSize from the font tag, so custom sizes wrap
                     // as if at default size.
-                    float tempWidth = GetCharWidth(ch, font, FontSize);
+                    float charWidth = GetCharWidth(ch, font, FontSize);
                     if (overWidth < 0)
                     {
                         // The row width already used is read once per row and then extended by
@@ -1013,7 +1013,7 @@ public class UIMix : MonoBehaviour
                         overWidth = GetPreWidth(rowIndex, columnIndex);
                     }
                     //超出行长度
-                    if (overWidth + chatLine + tempWidth > lineWidth)
+                    if (overWidth + chatLine + charWidth > lineWidth)
                     {
                         subStr = text.Substring(currIndex, wordIndex - currIndex);
 
@@ -1058,7 +1058,7 @@ public class UIMix : MonoBehaviour
                     }
                     else 
 					{
-                        chatLine += tempWidth;
+                        chatLine += charWidth;
                         chatLine += spacX;
                     }
                 }
