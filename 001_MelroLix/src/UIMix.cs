@@ -1287,8 +1287,8 @@ public class UIMix : MonoBehaviour
                     {
                         if (info is LabelInfo)
                         {
-                            LabelInfo temp = info as LabelInfo;
-                            width += temp.lineWith;
+                            LabelInfo labelInfo = info as LabelInfo;
+                            width += labelInfo.lineWith;
                         }
                         else if (info is SpriteInfo)
                         {
@@ -1311,22 +1311,22 @@ public class UIMix : MonoBehaviour
     //替换信息保存 
     void SetWidgetBaseInfo(WidgetType type, int rowIndex, int columnIndex, Vector3 size, Color color, List<Message> messageList, float chatLine) 
 	{
-        WidgetInfo tempWidgetInfo = widgetInfos[rowIndex][columnIndex];
-        tempWidgetInfo.type = type;
-        tempWidgetInfo.rowIndex = rowIndex;
-        tempWidgetInfo.columnIndex = columnIndex;
-        tempWidgetInfo.size = size;
-        tempWidgetInfo.color = color;
-        tempWidgetInfo.messageList = messageList;
+        WidgetInfo widgetInfo = widgetInfos[rowIndex][columnIndex];
+        widgetInfo.type = type;
+        widgetInfo.rowIndex = rowIndex;
+        widgetInfo.columnIndex = columnIndex;
+        widgetInfo.size = size;
+        widgetInfo.color = color;
+        widgetInfo.messageList = messageList;
 
         int temprowIndex = rowIndex;
         while (rowColumnInfo.Count <= temprowIndex)
         {
-            LineInfo temp = new LineInfo();
-            temp.columnCount = 1;
-            temp.lineHeight = size.y;
-            temp.minWidth = size.x;
-            rowColumnInfo.Add(temp);
+            LineInfo lineInfo = new LineInfo();
+            lineInfo.columnCount = 1;
+            lineInfo.lineHeight = size.y;
+            lineInfo.minWidth = size.x;
+            rowColumnInfo.Add(lineInfo);
         }
 
         // The column count is set, not increased, so the last column written defines the row's
@@ -1355,24 +1355,24 @@ public class UIMix : MonoBehaviour
         {
             widgetInfos[rowIndex].Add(new LabelInfo());
         }
-        LabelInfo tempLabelInfo = null;
-        WidgetInfo temp = widgetInfos[rowIndex][columnIndex];
+        LabelInfo labelInfo = null;
+        WidgetInfo widgetInfo = widgetInfos[rowIndex][columnIndex];
         // An entry of the other kind at this slot is replaced, which drops its widget reference;
         // the old child is then removed by the stray-child pass in CheckObj.
-        if (temp is LabelInfo)
+        if (widgetInfo is LabelInfo)
         {
-            tempLabelInfo = temp as LabelInfo;
+            labelInfo = widgetInfo as LabelInfo;
         }
         else
         {
             widgetInfos[rowIndex].RemoveAt(columnIndex);
             widgetInfos[rowIndex].Insert(columnIndex, new LabelInfo());
-            tempLabelInfo = widgetInfos[rowIndex][columnIndex] as LabelInfo;
+            labelInfo = widgetInfos[rowIndex][columnIndex] as LabelInfo;
         }
-        tempLabelInfo.text = text;
-        tempLabelInfo.font = font;
-        tempLabelInfo.lineWith = chatLine;
-        tempLabelInfo.material = material;
+        labelInfo.text = text;
+        labelInfo.font = font;
+        labelInfo.lineWith = chatLine;
+        labelInfo.material = material;
 
         SetWidgetBaseInfo(WidgetType.UILabel, rowIndex, columnIndex, fontSize, color, messageList, chatLine);
     }
@@ -1387,24 +1387,24 @@ public class UIMix : MonoBehaviour
         {
             widgetInfos[rowIndex].Add(new SpriteInfo());
         }
-        SpriteInfo tempSpriteInfo = null;
-        WidgetInfo temp = widgetInfos[rowIndex][columnIndex];
-        if (temp is SpriteInfo)
+        SpriteInfo spriteInfo = null;
+        WidgetInfo widgetInfo = widgetInfos[rowIndex][columnIndex];
+        if (widgetInfo is SpriteInfo)
         {
-            tempSpriteInfo = temp as SpriteInfo;
+            spriteInfo = widgetInfo as SpriteInfo;
         }
         else
         {
             widgetInfos[rowIndex].RemoveAt(columnIndex);
             widgetInfos[rowIndex].Insert(columnIndex, new SpriteInfo());
-            tempSpriteInfo = widgetInfos[rowIndex][columnIndex] as SpriteInfo;
+            spriteInfo = widgetInfos[rowIndex][columnIndex] as SpriteInfo;
         }
 
-        tempSpriteInfo.atlas = atlas;
-        tempSpriteInfo.spriteName = spriteName;
-        tempSpriteInfo.animation = aniamtion;
-        tempSpriteInfo.animationFps = animationFps;
-        tempSpriteInfo.animationPrefix = animationPrefix;
+        spriteInfo.atlas = atlas;
+        spriteInfo.spriteName = spriteName;
+        spriteInfo.animation = aniamtion;
+        spriteInfo.animationFps = animationFps;
+        spriteInfo.animationPrefix = animationPrefix;
 
         SetWidgetBaseInfo(WidgetType.UISprite, rowIndex, columnIndex, spriteSize, color, messageList, 0);
     }
@@ -1454,10 +1454,10 @@ public class UIMix : MonoBehaviour
                     {
                         bool isChangeWidget = false;
                         string name = "Child_" + widgetInfo.rowIndex + "_" + widgetInfo.columnIndex;
-                        Transform tempTransform = transform.FindChild(name);
-                        if (tempTransform != null)
+                        Transform childTransform = transform.FindChild(name);
+                        if (childTransform != null)
                         {
-                            widget = tempTransform.GetComponent<UIWidget>();
+                            widget = childTransform.GetComponent<UIWidget>();
                             // A child found by name but of the wrong widget type is destroyed and
                             // rebuilt.
                             if (widget.GetType().Name != widgetInfo.type.ToString())
@@ -1489,36 +1489,36 @@ public class UIMix : MonoBehaviour
                     if (widgetInfo.type.ToString() == "UILabel")
                     {
                         LabelInfo labelInfo = widgetInfo as LabelInfo;
-                        UILabel tempWidget = widget as UILabel;
-                        tempWidget.ambigiousFont = labelInfo.font;
-                        tempWidget.material = labelInfo.material;
-                        tempWidget.text = labelInfo.text;
+                        UILabel label = widget as UILabel;
+                        label.ambigiousFont = labelInfo.font;
+                        label.material = labelInfo.material;
+                        label.text = labelInfo.text;
 
                         if (isHistoryChat)
                         {
                             if (labelInfo.lineWith == 0)
                             {
-                                tempWidget.overflowMethod = UILabel.Overflow.ResizeFreely;
+                                label.overflowMethod = UILabel.Overflow.ResizeFreely;
                             }
                             else
                             {
                                 // Shrinks the stored line width by the label's x position on every
                                 // rebuild.
-                                labelInfo.lineWith -= tempWidget.transform.localPosition.x;
-                                tempWidget.overflowMethod = UILabel.Overflow.ShrinkContent;
+                                labelInfo.lineWith -= label.transform.localPosition.x;
+                                label.overflowMethod = UILabel.Overflow.ShrinkContent;
                             }
-                            tempWidget.width = (int)(labelInfo.lineWith - tempWidget.transform.localPosition.x);
+                            label.width = (int)(labelInfo.lineWith - label.transform.localPosition.x);
                         }
 
-                        tempWidget.maxLineCount = 0;
-                        tempWidget.multiLine = false;
-                        tempWidget.fontSize = FontSize;
+                        label.maxLineCount = 0;
+                        label.multiLine = false;
+                        label.fontSize = FontSize;
                         // This overflow setting always applies, overriding the history chat choice
                         // above.
-                        tempWidget.overflowMethod = UILabel.Overflow.ResizeFreely;
-                        tempWidget.supportEncoding = supportEncoding;
-                        tempWidget.effectColor = effectColor;
-                        tempWidget.effectStyle = effectStyle;
+                        label.overflowMethod = UILabel.Overflow.ResizeFreely;
+                        label.supportEncoding = supportEncoding;
+                        label.effectColor = effectColor;
+                        label.effectStyle = effectStyle;
 
                     }
                     else
@@ -1545,13 +1545,13 @@ public class UIMix : MonoBehaviour
 
                         if (spriteInfo.animation)
                         {
-                            UISpriteAnimation tempAni = uiSprite.GetComponent<UISpriteAnimation>();
-                            if (tempAni == null)
+                            UISpriteAnimation spriteAnimation = uiSprite.GetComponent<UISpriteAnimation>();
+                            if (spriteAnimation == null)
                             {
-                                tempAni = uiSprite.gameObject.AddComponent<UISpriteAnimation>();
+                                spriteAnimation = uiSprite.gameObject.AddComponent<UISpriteAnimation>();
                             }
-                            tempAni.framesPerSecond = spriteInfo.animationFps;
-                            tempAni.namePrefix = spriteInfo.animationPrefix;
+                            spriteAnimation.framesPerSecond = spriteInfo.animationFps;
+                            spriteAnimation.namePrefix = spriteInfo.animationPrefix;
                         }
                     }
 
@@ -1628,14 +1628,14 @@ public class UIMix : MonoBehaviour
                     }
                     else
                     {
-                        foreach (UIButtonMessage tempComponent in messages)
+                        foreach (UIButtonMessage buttonMessage in messages)
                         {
-                            Destroy(tempComponent);
+                            Destroy(buttonMessage);
                         }
 
-                        foreach (UIParameter tempComponent in uiparameters)
+                        foreach (UIParameter parameter in uiparameters)
                         {
-                            Destroy(tempComponent);
+                            Destroy(parameter);
                         }
                     }
 
@@ -1655,17 +1655,17 @@ public class UIMix : MonoBehaviour
         //删除不属于控件对象的情况
         int childIndex = 0;
         // A second pass destroys any child that no layout entry refers to, including children
-        // added by other code. Each child must have a UIWidget, or tempWidget is null and this
+        // added by other code. Each child must have a UIWidget, or childWidget is null and this
         // throws.
         while (childIndex < transform.childCount)
         {
-            UIWidget tempWidget = transform.GetChild(childIndex).GetComponent<UIWidget>();
+            UIWidget childWidget = transform.GetChild(childIndex).GetComponent<UIWidget>();
             bool isUsed = false;
             for (int j = 0; j < widgetInfos.Count; j++)
             {
                 for (int k = 0; k < widgetInfos[j].Count; k++)
                 {
-                    if (widgetInfos[j][k].widget == tempWidget)
+                    if (widgetInfos[j][k].widget == childWidget)
                     {
                         isUsed = true;
                     }
@@ -1673,8 +1673,8 @@ public class UIMix : MonoBehaviour
             }
             if (!isUsed)
             {
-                tempWidget.cachedTransform.parent = null;
-                DestroyImmediate(tempWidget.gameObject);
+                childWidget.cachedTransform.parent = null;
+                DestroyImmediate(childWidget.gameObject);
             }
             else
             {
@@ -1805,9 +1805,9 @@ public class UIMix : MonoBehaviour
 		{
             for (int j = 0; j < widgetInfos[i].Count; j++) 
 			{
-                UIWidget temp = widgetInfos[i][j].widget;
+                UIWidget widget = widgetInfos[i][j].widget;
                 // Assumes every entry already has its widget; call after a layout.
-                temp.depth = depth;
+                widget.depth = depth;
             }
         }
     }
@@ -2109,8 +2109,8 @@ public class UIMix : MonoBehaviour
                 WidgetInfo info = widgetInfos[i][j];
                 if (info != null && info is LabelInfo)
                 {
-                    LabelInfo temp = info as LabelInfo;
-                    if (temp.font == font) 
+                    LabelInfo labelInfo = info as LabelInfo;
+                    if (labelInfo.font == font) 
 					{
                         return true;
                     }
@@ -2129,8 +2129,8 @@ public class UIMix : MonoBehaviour
                 WidgetInfo info = widgetInfos[i][j];
                 if (info != null && info is SpriteInfo)
                 {
-                    SpriteInfo temp = info as SpriteInfo;
-                    if (temp.atlas == atlas)
+                    SpriteInfo spriteInfo = info as SpriteInfo;
+                    if (spriteInfo.atlas == atlas)
                     {
                         return true;
                     }
