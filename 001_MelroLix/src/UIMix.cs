@@ -1690,46 +1690,46 @@ public class UIMix : MonoBehaviour
         Vector3 startV3 = Vector3.zero;
         // Half the scaled size, used to move the top-left start point to the chosen pivot; e.g.
         // 200 by 40 at scale one and Center gives a start of (-100, 20).
-        float x = relativeSize.x * transform.localScale.x * 0.5f;
-        float y = relativeSize.y * transform.localScale.y * 0.5f;
+        float halfWidth = relativeSize.x * transform.localScale.x * 0.5f;
+        float halfHeight = relativeSize.y * transform.localScale.y * 0.5f;
         switch (pivot) 
 		{
             case UIWidget.Pivot.Bottom:
-                startV3 += new Vector3(-x, 2 * y, 0);
+                startV3 += new Vector3(-halfWidth, 2 * halfHeight, 0);
                 break;
             case UIWidget.Pivot.BottomLeft:
-                startV3 += new Vector3(0, 2 * y, 0);
+                startV3 += new Vector3(0, 2 * halfHeight, 0);
                 break;
             case UIWidget.Pivot.BottomRight:
-                startV3 += new Vector3(-2 * x, 2 * y, 0);
+                startV3 += new Vector3(-2 * halfWidth, 2 * halfHeight, 0);
                 break;
             case UIWidget.Pivot.Center:
-                startV3 += new Vector3(-x, y, 0);
+                startV3 += new Vector3(-halfWidth, halfHeight, 0);
                 break;
             case UIWidget.Pivot.Left:
-                startV3 += new Vector3(0, y, 0);
+                startV3 += new Vector3(0, halfHeight, 0);
                 break;
             case UIWidget.Pivot.Right:
-                startV3 += new Vector3(-2 * x, y, 0);
+                startV3 += new Vector3(-2 * halfWidth, halfHeight, 0);
                 break;
             case UIWidget.Pivot.Top:
-                startV3 += new Vector3(-x, 0, 0);
+                startV3 += new Vector3(-halfWidth, 0, 0);
                 break;
             case UIWidget.Pivot.TopLeft:
                 startV3 += new Vector3(0, 0, 0);
                 break;
             case UIWidget.Pivot.TopRight:
-                startV3 += new Vector3(-2 * x, 0, 0);
+                startV3 += new Vector3(-2 * halfWidth, 0, 0);
                 break;
             default:
             {
                 break;
             }
         }
-        float tmpX = 0f;
-        float tmpY = 0f;
-        float tmpH = 0f;
-        UIWidget tmpWidget = null;
+        float posX = 0f;
+        float posY = 0f;
+        float offsetY = 0f;
+        UIWidget prevRowWidget = null;
         widthAndHeight.x = 0;
         widthAndHeight.y = 0;
         int rowWidth = 0;
@@ -1738,13 +1738,13 @@ public class UIMix : MonoBehaviour
 		{
             if (i == 0) 
 			{
-                tmpY = startV3.y;
+                posY = startV3.y;
             }
             else 
 			{
-                tmpWidget = widgetInfos[i - 1][0].widget;
+                prevRowWidget = widgetInfos[i - 1][0].widget;
                 // Each row starts 1 unit below the previous row's y, less that row's height.
-                tmpY = tmpWidget.transform.localPosition.y - 1 - rowHeight;
+                posY = prevRowWidget.transform.localPosition.y - 1 - rowHeight;
             }
             // rowWidth and rowHeight are reset for each row and sum or take the most of all its
             // widgets.
@@ -1754,11 +1754,11 @@ public class UIMix : MonoBehaviour
             {
                 if (j == 0) 
 				{
-                    tmpX = startV3.x;
+                    posX = startV3.x;
                 }
                 else 
 				{
-                    tmpX += widgetInfos[i][j - 1].widget.width + spacX;
+                    posX += widgetInfos[i][j - 1].widget.width + spacX;
                     
                     rowWidth += widgetInfos[i][j - 1].widget.width + spacX;
 
@@ -1774,18 +1774,18 @@ public class UIMix : MonoBehaviour
                 }
                 // Shorter items are pushed down to the row's bottom, or only halfway with
                 // centerAlign.
-                tmpH = rowColumnInfo[i].lineHeight - widgetInfos[i][j].size.y;
+                offsetY = rowColumnInfo[i].lineHeight - widgetInfos[i][j].size.y;
                 if (centerAlign)
                 {
-                    tmpH *= 0.5f;
+                    offsetY *= 0.5f;
                 }
                 if (i > 0)
 				{
-                    tmpH += spacY;
+                    offsetY += spacY;
                 }
                 UIWidget widget = widgetInfos[i][j].widget;
                 // spacX is added to every x, including the first column.
-                widget.transform.localPosition = new Vector3(tmpX + spacX, tmpY - tmpH, startV3.z);
+                widget.transform.localPosition = new Vector3(posX + spacX, posY - offsetY, startV3.z);
             }
 
             widthAndHeight.x = rowWidth > widthAndHeight.x ? rowWidth : widthAndHeight.x;
