@@ -243,26 +243,26 @@ public class UIMix : MonoBehaviour
     {
         get
         {
-            Vector2 v = Vector2.zero;
+            Vector2 offset = Vector2.zero;
 
             if (pivot == UIWidget.Pivot.Top || pivot == UIWidget.Pivot.Center || pivot == UIWidget.Pivot.Bottom)
             {
-                v.x = -0.5f;
+                offset.x = -0.5f;
             }
             else if (pivot == UIWidget.Pivot.TopRight || pivot == UIWidget.Pivot.Right || pivot == UIWidget.Pivot.BottomRight)
             {
-                v.x = -1f;
+                offset.x = -1f;
             }
 
             if (pivot == UIWidget.Pivot.Left || pivot == UIWidget.Pivot.Center || pivot == UIWidget.Pivot.Right)
             {
-                v.y = 0.5f;
+                offset.y = 0.5f;
             }
             else if (pivot == UIWidget.Pivot.BottomLeft || pivot == UIWidget.Pivot.Bottom || pivot == UIWidget.Pivot.BottomRight)
             {
-                v.y = 1f;
+                offset.y = 1f;
             }
-            return v;
+            return offset;
         }
     }
 
@@ -1821,10 +1821,10 @@ public class UIMix : MonoBehaviour
         }
         if (customGetFont != null)
         {
-            Font tempFont = customGetFont(fontName);
-            if (tempFont != null)
+            Font font = customGetFont(fontName);
+            if (font != null)
             {
-                return tempFont;
+                return font;
             }
         }
         return defaultFont;
@@ -1838,10 +1838,10 @@ public class UIMix : MonoBehaviour
         }
         if (customGetAtlas != null)
         {
-            UIAtlas tempAtlas = customGetAtlas(atlasName);
-            if (tempAtlas != null) 
+            UIAtlas atlas = customGetAtlas(atlasName);
+            if (atlas != null) 
 			{
-                return tempAtlas;
+                return atlas;
             } 
         }
         return defaultAtlas;
@@ -1859,8 +1859,8 @@ public class UIMix : MonoBehaviour
         {
             if (spritePath.Contains("/")) 
 			{
-                string[] tempStrArr = spritePath.Split('/');
-                spriteName = tempStrArr[tempStrArr.Length - 1];
+                string[] pathParts = spritePath.Split('/');
+                spriteName = pathParts[pathParts.Length - 1];
                 atlasName = spritePath.Substring(0, spritePath.Length - spriteName.Length - 1);
             }
             else 
@@ -1874,11 +1874,11 @@ public class UIMix : MonoBehaviour
     public void MakePositionPerfect() 
 	{
         CheckSpacX();
-        Vector3 tempV3 = transform.localPosition;
-        tempV3.x = Mathf.RoundToInt(tempV3.x);
-        tempV3.y = Mathf.RoundToInt(tempV3.y);
-        tempV3.z = Mathf.CeilToInt(tempV3.z);
-        transform.localPosition = tempV3;
+        Vector3 position = transform.localPosition;
+        position.x = Mathf.RoundToInt(position.x);
+        position.y = Mathf.RoundToInt(position.y);
+        position.z = Mathf.CeilToInt(position.z);
+        transform.localPosition = position;
     }
 
     //让显示的内容最近的点取整 
@@ -1942,10 +1942,10 @@ public class UIMix : MonoBehaviour
         string atlasName = string.Empty;
         string spriteName = string.Empty;
         GetAtlasAndSprite(atlasPath, out atlasName, out spriteName);
-        UIAtlas tempAtlas = GetAtlasAsset(atlasName);
-        if (tempAtlas != null)
+        UIAtlas atlas = GetAtlasAsset(atlasName);
+        if (atlas != null)
         {
-            return GetSpriteDefaultSize(tempAtlas, spriteName);
+            return GetSpriteDefaultSize(atlas, spriteName);
         }
         return fontSize;
     }
@@ -1964,7 +1964,7 @@ public class UIMix : MonoBehaviour
     void CheckChildrenVisible() 
 	{
         // Children follow the enabled state of this component as well as its object.
-        bool value = (gameObject.active && enabled);
+        bool visible = (gameObject.active && enabled);
         for (int i = 0; i < widgetInfos.Count; i++) 
 		{
             for (int j = 0; j < widgetInfos[i].Count; j++)
@@ -1972,7 +1972,7 @@ public class UIMix : MonoBehaviour
                 UIWidget widget = widgetInfos[i][j].widget;
                 if (widget != null) 
 				{
-                    widget.gameObject.SetActive(value);
+                    widget.gameObject.SetActive(visible);
                 }
             }
         }
