@@ -510,9 +510,7 @@ public class UIMix : MonoBehaviour
         float allHeight = 0;
         for (int i = 0; i < widgetInfos.Count; i++) 
 		{
-            rowWidth = 0;
-            float preWidth = GetPreWidth(i, widgetInfos[i].Count - 1);
-            rowWidth = preWidth / transform.localScale.x;
+            rowWidth = GetPreWidth(i, widgetInfos[i].Count - 1) / transform.localScale.x;
             // Row width and spacing are divided by scale, as the height and lineWidth are; with
             // scale 1, a 100 wide row and spacX 2 gives 102.
             rowWidth += spacX / transform.localScale.x;
@@ -1319,8 +1317,7 @@ public class UIMix : MonoBehaviour
         widgetInfo.color = color;
         widgetInfo.messageList = messageList;
 
-        int temprowIndex = rowIndex;
-        while (rowColumnInfo.Count <= temprowIndex)
+        while (rowColumnInfo.Count <= rowIndex)
         {
             LineInfo lineInfo = new LineInfo();
             lineInfo.columnCount = 1;
