@@ -865,8 +865,8 @@ public class UIMix : MonoBehaviour
                     line += spacX;
                 }
                 //图集
-                string atlasName = string.Empty;
-                string spriteName = string.Empty;
+                string atlasName;
+                string spriteName;
                 GetAtlasAndSprite(m.Groups[2].Value, out atlasName, out spriteName);
                 UIAtlas atlas = GetAtlasAsset(atlasName);
                 Color spriteColor = Color.white;
@@ -1352,7 +1352,7 @@ public class UIMix : MonoBehaviour
         {
             widgetInfos[rowIndex].Add(new LabelInfo());
         }
-        LabelInfo labelInfo = null;
+        LabelInfo labelInfo;
         WidgetInfo widgetInfo = widgetInfos[rowIndex][columnIndex];
         // An entry of the other kind at this slot is replaced, which drops its widget reference;
         // the old child is then removed by the stray-child pass in CheckObj.
@@ -1384,7 +1384,7 @@ public class UIMix : MonoBehaviour
         {
             widgetInfos[rowIndex].Add(new SpriteInfo());
         }
-        SpriteInfo spriteInfo = null;
+        SpriteInfo spriteInfo;
         WidgetInfo widgetInfo = widgetInfos[rowIndex][columnIndex];
         if (widgetInfo is SpriteInfo)
         {
@@ -1903,8 +1903,8 @@ public class UIMix : MonoBehaviour
             mc = Regex.Matches(text, patternStr, RegexOptions.IgnoreCase);
             Match m = mc[i];
             //图集
-            string atlasName = string.Empty;
-            string spriteName = string.Empty;
+            string atlasName;
+            string spriteName;
             GetAtlasAndSprite(m.Groups[4].Value, out atlasName, out spriteName);
         }
 
@@ -1936,8 +1936,8 @@ public class UIMix : MonoBehaviour
 
     public Vector2 GetSpriteDefaultPrintSize(string atlasPath, Vector2 fontSize) 
 	{
-        string atlasName = string.Empty;
-        string spriteName = string.Empty;
+        string atlasName;
+        string spriteName;
         GetAtlasAndSprite(atlasPath, out atlasName, out spriteName);
         UIAtlas atlas = GetAtlasAsset(atlasName);
         if (atlas != null)
