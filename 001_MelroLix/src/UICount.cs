@@ -96,36 +96,36 @@ public class UICount : MonoBehaviour
     /// <summary>
     /// 处理消失状态
     /// </summary>
-    /// <param name="aa"></param>
-    void fadeOutNum(float aa)
+    /// <param name="count"></param>
+    void fadeOutNum(float count)
     {
         // The fraction of the count drives a per-second fade. For example, at 2.3 the alpha is
         // 0.3, falling to about 0 just before each whole number and jumping back to about 0.9
         // after it. Float drift can make the fraction vary slightly.
-        float _a = aa - (int)aa;
+        float fraction = count - (int)count;
 
         if (null != uimix)
         {
             for (int i = 0; i < uimix.transform.childCount; i++)
             {
                 // Every child of uimix must carry a UISprite, or this line throws.
-                uimix.transform.GetChild(i).GetComponent<UISprite>().alpha = aa - (int)aa;
+                uimix.transform.GetChild(i).GetComponent<UISprite>().alpha = count - (int)count;
             }
             if (needScale)
             {
                 // Scale goes from startScale at the top of each second down to endScale. The z
                 // scale is forced to 0.
-                uimix.transform.localScale = new Vector3(Mathf.Lerp(endScale.x, startScale.x, _a),
-                    Mathf.Lerp(endScale.y, startScale.y, _a), 0);
+                uimix.transform.localScale = new Vector3(Mathf.Lerp(endScale.x, startScale.x, fraction),
+                    Mathf.Lerp(endScale.y, startScale.y, fraction), 0);
             }
         }
         else if (null != countNumLabel)
         {
-            countNumLabel.alpha = aa - (int)aa;
+            countNumLabel.alpha = count - (int)count;
             if (needScale)
             {
-                countNumLabel.transform.localScale = new Vector3(Mathf.Lerp(endScale.x, startScale.x, _a),
-                    Mathf.Lerp(endScale.y, startScale.y, _a), 0);
+                countNumLabel.transform.localScale = new Vector3(Mathf.Lerp(endScale.x, startScale.x, fraction),
+                    Mathf.Lerp(endScale.y, startScale.y, fraction), 0);
             }
         }
 
