@@ -38,7 +38,7 @@ public class UICount : MonoBehaviour
         // Cancelling first stops a restarted countdown from running two repeating timers at once.
         CancelInvoke("startCount");
 
-        countNum = (float)num;
+        countNum = num;
 
         if (null != uimix)
         {
