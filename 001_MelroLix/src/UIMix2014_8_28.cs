@@ -574,8 +574,8 @@ public class UIMix2014_8_28 : MonoBehaviour {
 	        string message = text.Substring(lastLength, text.Length - lastLength);
 	        // Trailing text that contains an "RGBA(" run is not laid out at all.
 	        r = @"RGBA\(([0-9]{0,5})";
-	        MatchCollection mc2 = Regex.Matches(message, r, RegexOptions.IgnoreCase);
-	        if (mc2.Count == 0) {
+	        MatchCollection rgbaMatches = Regex.Matches(message, r, RegexOptions.IgnoreCase);
+	        if (rgbaMatches.Count == 0) {
 	            SetInfoByWraped(startIndex + lastLength, ref rowIndex, ref columnIndex, font, message, fontSize, messageList);
 	        }
 	    }
@@ -595,11 +595,11 @@ public class UIMix2014_8_28 : MonoBehaviour {
 
 	    for (int index = 0; index < length;) {
 			
-	        char char0 = text[index];
+	        char currentChar = text[index];
 	        // With customNewLine, the two characters backslash and "n" act as a line break like a
 	        // real newline; the break ends the current label and opens an empty label at column 0
 	        // of the next row so an empty line still takes height.
-	        if (customNewLine && char0 == '\\' && index < (length - 1) && text[index + 1] == 'n') {
+	        if (customNewLine && currentChar == '\\' && index < (length - 1) && text[index + 1] == 'n') {
 	            message = text.Substring(lastLength, index - lastLength);
 	            message = GetColorTagByIndex(startIndex + lastLength) + message;
 
@@ -612,7 +612,7 @@ public class UIMix2014_8_28 : MonoBehaviour {
 	            wraped = 0;
 	            SetLabelChildInfo(rowIndex, 0, font, string.Empty, fontSize, color, null,0f);
 
-	        } else if (char0 == '\n') {
+	        } else if (currentChar == '\n') {
 	            message = text.Substring(lastLength, index - lastLength);
 	            message = GetColorTagByIndex(startIndex + lastLength) + message;
 
@@ -625,7 +625,7 @@ public class UIMix2014_8_28 : MonoBehaviour {
 	            SetLabelChildInfo(rowIndex, 0, font, string.Empty, fontSize, color, null, 0f);
 	        } else {
 	            if (supportEncoding) {
-		            if (char0 == '[') {
+		            if (currentChar == '[') {
 		                // Colour tags "[-]" and "[rrggbb]" are skipped without advancing width;
 		                // they stay inside the substring and are re-applied by GetColorTagByIndex
 		                // on each split piece.
@@ -646,7 +646,7 @@ public class UIMix2014_8_28 : MonoBehaviour {
 	            if (lineWidth > 0) {
 	                int step = 1;
 	                // Computed but not used by the wrapping decision.
-	                bool isChina = Regex.IsMatch(char0.ToString(), @"[\u4e00-\u9fa5]+$");
+	                bool isChina = Regex.IsMatch(currentChar.ToString(), @"[\u4e00-\u9fa5]+$");
 					float elsePreWidth = GetPreWidth(rowIndex, columnIndex);
 					// wraped accumulates the row's measured width every time a character is
 					// visited, so it grows with the character count and not with each glyph's own
@@ -1408,12 +1408,12 @@ public class UIMix2014_8_28 : MonoBehaviour {
 	void CheckChildrenVisible() {
 		// gameObject.active is checked together with enabled, so children hide whenever either is
 		// off.
-		bool e = gameObject.active && enabled;
+		bool visible = gameObject.active && enabled;
 		for (int i = 0; i < widgetInfos.Count; ++i) {
 		    for (int j = 0; j < widgetInfos[i].Count; ++j) {
 		        UIWidget widget = widgetInfos[i][j].widget;
 		        if (null != widget) {
-		            widget.gameObject.SetActive(e);
+		            widget.gameObject.SetActive(visible);
 		        }
 		    }
 		}
@@ -1458,9 +1458,9 @@ public class UIMix2014_8_28 : MonoBehaviour {
 	private void Reset() {
 		for (int i = 0; i < widgetInfos.Count; ++i) {
 		    for (int j = 0; j < widgetInfos[i].Count; ++j) {
-		        UIWidget apart = widgetInfos[i][j].widget;
-		        if (null != apart) {
-		            Destroy(apart.gameObject);
+		        UIWidget widget = widgetInfos[i][j].widget;
+		        if (null != widget) {
+		            Destroy(widget.gameObject);
 		        }
 		    }
 		}
@@ -1477,26 +1477,26 @@ public class UIMix2014_8_28 : MonoBehaviour {
 	public void DeleteCollider() {
 	    for (int i = 0; i < widgetInfos.Count; ++i) {
 	        for (int j = 0; j < widgetInfos[i].Count; ++j) {
-	            UIWidget apart = widgetInfos[i][j].widget;
-	            if (null != apart) {
-	                Destroy(apart.gameObject.GetComponent<BoxCollider>());
+	            UIWidget widget = widgetInfos[i][j].widget;
+	            if (null != widget) {
+	                Destroy(widget.gameObject.GetComponent<BoxCollider>());
 	            }
 	        }
 	    }
 	}
 	public void AddColliderForChild(int rowIndex, int columnIndex) {
 	    if (rowIndex < widgetInfos.Count && columnIndex < widgetInfos[rowIndex].Count) {
-	        UIWidget apart = widgetInfos[rowIndex][columnIndex].widget;
-	        if (null != apart) {
-	            NGUITools.AddWidgetCollider(apart.gameObject);
+	        UIWidget widget = widgetInfos[rowIndex][columnIndex].widget;
+	        if (null != widget) {
+	            NGUITools.AddWidgetCollider(widget.gameObject);
 	        }
 	    }
 	}
 	public void DeleteColliderForChild(int rowIndex, int columnIndex) {
 	    if (rowIndex < widgetInfos.Count && columnIndex < widgetInfos[rowIndex].Count) {
-	        UIWidget apart = widgetInfos[rowIndex][columnIndex].widget;
-	        if (null != apart) {
-	            Destroy(apart.gameObject.GetComponent<BoxCollider>());
+	        UIWidget widget = widgetInfos[rowIndex][columnIndex].widget;
+	        if (null != widget) {
+	            Destroy(widget.gameObject.GetComponent<BoxCollider>());
 	        }
 	    }
 	}
