@@ -869,7 +869,7 @@ public class UIMix2014_8_28 : MonoBehaviour {
 					        int fontSize = FontSize;
 					        // Computed but not used; fontSize / FontSize is integer division and
 					        // is always 1.
-					        Vector3 size = new Vector3((float)(fontSize / FontSize), (float)(fontSize / FontSize), 1);
+					        Vector3 size = new Vector3(fontSize / FontSize, fontSize / FontSize, 1);
 					        Vector2 measurementSize = labelInfo.font.CalculatePrintedSize(labelInfo.text, customNewLine, supportEncoding, UIFont.SymbolStyle.None, lineWidth, spacX, spacY, FontSize);
 					        prevWidth += measurementSize.x;
 					    } else if (widget is SpriteInfo) {
