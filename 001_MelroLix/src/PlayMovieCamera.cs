@@ -76,33 +76,32 @@ public class PlayMovieCamera : MonoBehaviour
 
     private int GetTransPosOperation()
     {
-        int num = 0;
         // Integer remainder keeps the sign of x, so negative positions give negative remainders.
         // Example: x 100 with step 140 gives 100, above 70, so it moves +40 to 140.
-        num = ((int)base.transform.localPosition.x) % this.SingleOffSet;
+        int snapOffset = ((int)base.transform.localPosition.x) % this.SingleOffSet;
         if (base.transform.localPosition.x > 0f)
         {
-            if (num > 70)
+            if (snapOffset > 70)
             {
-                num = this.SingleOffSet - num;
+                snapOffset = this.SingleOffSet - snapOffset;
             }
             else
             {
-                num *= -1;
+                snapOffset *= -1;
             }
         }
         else if (base.transform.localPosition.x < 0f)
         {
-            if (num < -70)
+            if (snapOffset < -70)
             {
                 // Example: x -100 gives -100, below -70, so it moves -40 to -140.
-                num = -1 * (this.SingleOffSet + num);
+                snapOffset = -1 * (this.SingleOffSet + snapOffset);
             }
             else
             {
-                num *= -1;
+                snapOffset *= -1;
             }
         }
-        return num;
+        return snapOffset;
     }
 }
