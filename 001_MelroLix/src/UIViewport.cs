@@ -17,12 +17,12 @@ public class UIViewport : MonoBehaviour
     {
         if (((this.topLeft != null) && (this.bottomRight != null)) && (this.sourceCamera != null))
         {
-            Vector3 vector = this.sourceCamera.WorldToScreenPoint(this.topLeft.position);
-            Vector3 vector2 = this.sourceCamera.WorldToScreenPoint(this.bottomRight.position);
+            Vector3 topLeftPoint = this.sourceCamera.WorldToScreenPoint(this.topLeft.position);
+            Vector3 bottomRightPoint = this.sourceCamera.WorldToScreenPoint(this.bottomRight.position);
             // Rect is in normalized screen units; the y origin is bottomRight because screen y
             // grows upward. Example: markers at x 200 and 600 on an 800-wide screen give x 0.25,
             // width 0.5.
-            Rect rect = new Rect(vector.x / ((float) Screen.width), vector2.y / ((float) Screen.height), (vector2.x - vector.x) / ((float) Screen.width), (vector.y - vector2.y) / ((float) Screen.height));
+            Rect rect = new Rect(topLeftPoint.x / Screen.width, bottomRightPoint.y / Screen.height, (bottomRightPoint.x - topLeftPoint.x) / Screen.width, (topLeftPoint.y - bottomRightPoint.y) / Screen.height);
             // Orthographic size scales with the viewport height, so content keeps its on-screen
             // size; with fullSize 1 and height 0.5 the size is 0.5.
             float size = this.fullSize * rect.height;
