@@ -10,9 +10,9 @@ public class TBillBoard : MonoBehaviour
         }
 
         //只绕Y轴旋转
-        Vector3 _VEuler = transform.eulerAngles;
+        Vector3 euler = transform.eulerAngles;
         // Copying only the camera's yaw keeps the object's pitch and roll unchanged.
-        _VEuler.y = Camera.main.transform.rotation.eulerAngles.y;
-        transform.eulerAngles = _VEuler;
+        euler.y = Camera.main.transform.rotation.eulerAngles.y;
+        transform.eulerAngles = euler;
     }
 }
