@@ -183,9 +183,9 @@ public class UIAlignment : MonoBehaviour
         }
     }
 
-    Vector3 GetControlCenter(Transform tans)
+    Vector3 GetControlCenter(Transform trans)
     {
-        bounds = NGUIMath.CalculateAbsoluteWidgetBounds(tans);
+        bounds = NGUIMath.CalculateAbsoluteWidgetBounds(trans);
         return bounds.center;
     }
 }

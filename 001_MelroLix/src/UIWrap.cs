@@ -158,8 +158,8 @@ public class UIWrap : MonoBehaviour
         return calSize;
     }
 
-    private Vector3 GetControlCenter(Transform tans)
+    private Vector3 GetControlCenter(Transform trans)
     {
-        return NGUIMath.CalculateAbsoluteWidgetBounds(tans).center;
+        return NGUIMath.CalculateAbsoluteWidgetBounds(trans).center;
     }
 }
