@@ -190,8 +190,8 @@ public class RealmNodePath : MonoBehaviour {
         List<Transform> tempList = new List<Transform>();
         for (int i = 0; i <= testNodeList.Count - 1; i++) {
             Node node = testNodeList[i];
-            Transform temp = cameraNodePath[node.nodeIndex].realmNodeList[node.leveIndex].cameraPath;
-            tempList.Add(temp);
+            Transform cameraPoint = cameraNodePath[node.nodeIndex].realmNodeList[node.leveIndex].cameraPath;
+            tempList.Add(cameraPoint);
         }
         return cameraPath.SetPath(tempList);
     }
@@ -201,8 +201,8 @@ public class RealmNodePath : MonoBehaviour {
 	public void UpdateCameraPathNodeDir() {
         for (int cameraNode = 0; cameraNode < cameraNodePath.Count; cameraNode++) {
             CameraNodePath camNodePath = cameraNodePath[cameraNode];
-            for (int realmodeIndex = 0; realmodeIndex < camNodePath.realmNodeList.Count; realmodeIndex++) {
-                RealmNode node = camNodePath.realmNodeList[realmodeIndex];
+            for (int realmNodeIndex = 0; realmNodeIndex < camNodePath.realmNodeList.Count; realmNodeIndex++) {
+                RealmNode node = camNodePath.realmNodeList[realmNodeIndex];
                 GameObject realmGameObj = node.node;
                 if (realmGameObj != null) {
                     Transform realmTransform = realmGameObj.transform;
@@ -212,11 +212,11 @@ public class RealmNodePath : MonoBehaviour {
                         camPath.Translate(cameraPath.cameraDir * -1, Space.World);
 
                     } else {
-                        Debug.Log(string.Format("第{0}重{1}等级节点无相机节点!", cameraNode, realmodeIndex));
+                        Debug.Log(string.Format("第{0}重{1}等级节点无相机节点!", cameraNode, realmNodeIndex));
                     }
 
                 } else {
-                    Debug.Log(string.Format("第{0}重{1}等级节点为空!", cameraNode, realmodeIndex));
+                    Debug.Log(string.Format("第{0}重{1}等级节点为空!", cameraNode, realmNodeIndex));
                 }
 
             }
@@ -227,9 +227,9 @@ public class RealmNodePath : MonoBehaviour {
 	public void RevertList() {
         for (int cameraNode = 0; cameraNode < cameraNodePath.Count; cameraNode++) {
             List<RealmNode> nodeList = cameraNodePath[cameraNode].realmNodeList;
-            RealmNode temp = nodeList[0];
+            RealmNode first = nodeList[0];
             nodeList.RemoveAt(0);
-            nodeList.Add(temp);
+            nodeList.Add(first);
         }
     }
 
