@@ -126,28 +126,28 @@ public class UIScrollCurve : MonoBehaviour
         // ratio. At 1136x640 the half width is 568.
         float w = uiCamera.pixelWidth * (640f / uiCamera.pixelHeight);
         float h = 640f;
-        float ww = w * 0.5f;
-        float hh = h * 0.5f;
-        Vector2 tmp = new Vector3(ww, hh);
+        float halfWidth = w * 0.5f;
+        float halfHeight = h * 0.5f;
+        Vector2 pivotOffset = new Vector3(halfWidth, halfHeight);
         if (pivot == UIWidget.Pivot.BottomLeft || pivot == UIWidget.Pivot.Left || pivot == UIWidget.Pivot.TopLeft)
-            tmp.x = -ww;
+            pivotOffset.x = -halfWidth;
         else if (pivot == UIWidget.Pivot.Bottom || pivot == UIWidget.Pivot.Center || pivot == UIWidget.Pivot.Top)
-            tmp.x = 0;
+            pivotOffset.x = 0;
         else if (pivot == UIWidget.Pivot.BottomRight || pivot == UIWidget.Pivot.Right || pivot == UIWidget.Pivot.TopRight)
-            tmp.x = ww;
+            pivotOffset.x = halfWidth;
 
 
         if (pivot == UIWidget.Pivot.TopLeft || pivot == UIWidget.Pivot.Top || pivot == UIWidget.Pivot.TopRight)
-            tmp.y = hh;
+            pivotOffset.y = halfHeight;
         else if (pivot == UIWidget.Pivot.Left || pivot == UIWidget.Pivot.Center || pivot == UIWidget.Pivot.Right)
-            tmp.y = 0;
+            pivotOffset.y = 0;
         else if (pivot == UIWidget.Pivot.BottomLeft || pivot == UIWidget.Pivot.Bottom || pivot == UIWidget.Pivot.BottomRight)
-            tmp.y = -hh;
+            pivotOffset.y = -halfHeight;
 
         for (int i = 0; i < keyPointCount; i++)
         {
             // Key points are shifted in place, so each call adds the pivot offset again.
-            list[i].keyPointPos += tmp;
+            list[i].keyPointPos += pivotOffset;
             // Rounding keeps orthographic positions on whole pixels.
             if (uiCamera.orthographic)
             {
@@ -321,24 +321,24 @@ public class UIScrollCurve : MonoBehaviour
     /// </summary> 
     private int GetNearestPoint()
     {
-        float dis = float.MaxValue;
-        float tempDis = 0;
-        int tempIndex = 0;
+        float nearestDistance = float.MaxValue;
+        float distance = 0;
+        int nearestIndex = 0;
 
         for (int i = 0; i < objSize; i++)
         {
             // Slot i rests when currTime = i * intervalTime + adsorbent. Ties keep the lower
             // index, and an empty list yields 0.
-            tempDis = currTime - i * intervalTime - adsorbent;
-            if (Mathf.Abs(tempDis) < Mathf.Abs(dis))
+            distance = currTime - i * intervalTime - adsorbent;
+            if (Mathf.Abs(distance) < Mathf.Abs(nearestDistance))
             {
-                tempIndex = i;
-                dis = tempDis;
+                nearestIndex = i;
+                nearestDistance = distance;
             }
         }
         // This is a side effect that also sets which item GetAdsorbentObj and onChange report.
-        adsorbentIndex = tempIndex;
-        return tempIndex;
+        adsorbentIndex = nearestIndex;
+        return nearestIndex;
     }
 
     /// <summary>
@@ -377,7 +377,7 @@ public class UIScrollCurve : MonoBehaviour
     /// </summary> 
     private void SetDepth()
     {
-        int tempIndex = GetNearestPoint();
+        int nearestIndex = GetNearestPoint();
 
         int depthIndex = depth;
         bool isShow = false;
@@ -389,7 +389,7 @@ public class UIScrollCurve : MonoBehaviour
             {
                 isShow = true;
             } else {
-                if (i != tempIndex)
+                if (i != nearestIndex)
                 {
                     isShow = false;
                 }
@@ -400,18 +400,18 @@ public class UIScrollCurve : MonoBehaviour
 
                 // The focused item gets the highest depth, and depth falls off with distance from
                 // it. With 5 items, depth 10 and focus 2, item 2 gets 50 and item 0 gets 30.
-                depthIndex = objSize * depth - Mathf.Abs(i - tempIndex) * depth;
+                depthIndex = objSize * depth - Mathf.Abs(i - nearestIndex) * depth;
 
                 UIWidget[] widget = objList[i].obj.GetComponents<UIWidget>();
                 // The sprite's depth is read here, so the sprite must be set on every active item
                 // when alwaysShowSprite is off.
-                int depthtmp = objList[i].sprite.depth;
+                int spriteDepth = objList[i].sprite.depth;
                 widget = objList[i].obj.GetComponentsInChildren<UIWidget>();
                 for (int j = 0; j < widget.Length; j++)
                 {
                     // Each child widget keeps its depth offset from the sprite while the whole
                     // group moves to depthIndex.
-                    widget[j].depth = depthIndex + widget[j].depth - depthtmp;
+                    widget[j].depth = depthIndex + widget[j].depth - spriteDepth;
                 }
                 widget = objList[i].obj.GetComponentsInChildren<UIWidget>();
                 for (int j = 0; j < widget.Length; j++)
@@ -549,7 +549,7 @@ public class UIScrollCurve : MonoBehaviour
             return;
         }
 
-        int tempIndex = 0;
+        int activeCount = 0;
         //计算三阶贝塞尔曲线的时间轨迹点并赋值到对象位置上
         //调整先后顺序设定缩放
         for (int i = 0; i < objSize; i++)
@@ -558,10 +558,10 @@ public class UIScrollCurve : MonoBehaviour
             {
                 continue;
             }
-            tempIndex++;
+            activeCount++;
             // Active items take consecutive slots one interval apart. The first active item sits
             // at currTime, and inactive items take no slot.
-            GetBezierCurvePoint(list, currTime - (tempIndex - 1) * intervalTime, i);
+            GetBezierCurvePoint(list, currTime - (activeCount - 1) * intervalTime, i);
 
             objList[i].obj.transform.localPosition = new Vector3(pos.x, pos.y, objList[i].obj.transform.localPosition.z);
             objList[i].obj.transform.localScale = scale;
