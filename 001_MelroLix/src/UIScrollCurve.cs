@@ -613,12 +613,12 @@ public class UIScrollCurve : MonoBehaviour
         uy = 3.0f * (cp[2].keyPointScale.y - cp[1].keyPointScale.y) - vy;
         oy = cp[3].keyPointScale.y - cp[0].keyPointScale.y - vy - uy;
 
-        float h = t * t;
-        float j = h * t;
-        pos.x = ax * j + bx * h + cx * t + cp[0].keyPointPos.x;
-        pos.y = ay * j + by * h + cy * t + cp[0].keyPointPos.y;
-        scale.x = ox * j + ux * h + vx * t + cp[0].keyPointScale.x;
-        scale.y = oy * j + uy * h + vy * t + cp[0].keyPointScale.y;
+        float tSquared = t * t;
+        float tCubed = tSquared * t;
+        pos.x = ax * tCubed + bx * tSquared + cx * t + cp[0].keyPointPos.x;
+        pos.y = ay * tCubed + by * tSquared + cy * t + cp[0].keyPointPos.y;
+        scale.x = ox * tCubed + ux * tSquared + vx * t + cp[0].keyPointScale.x;
+        scale.y = oy * tCubed + uy * tSquared + vy * t + cp[0].keyPointScale.y;
 
         // With auto scale on, items before the focused one collapse to zero size.
         if (adsorbentIndex > index && isAutoScale)
@@ -644,12 +644,12 @@ public class UIScrollCurve : MonoBehaviour
         by = 3.0f * (cp[2].y - cp[1].y) - cy;
         ay = cp[3].y - cp[0].y - cy - by;
 
-        float h = t * t;
-        float j = h * t;
+        float tSquared = t * t;
+        float tCubed = tSquared * t;
 
         Vector2 result;
-        result.x = ax * j + bx * h + cx * t + cp[0].x;
-        result.y = ay * j + by * h + cy * t + cp[0].y;
+        result.x = ax * tCubed + bx * tSquared + cx * t + cp[0].x;
+        result.y = ay * tCubed + by * tSquared + cy * t + cp[0].y;
         return result;
     }
 
@@ -681,9 +681,9 @@ public class UIScrollCurve : MonoBehaviour
     /// </summary> 
     private float C(int n, int k)
     {
-        int a = jieCheng(n);
-        int b = jieCheng(k) * jieCheng(n - k);
-        return (float)a / (float)b;
+        int numerator = jieCheng(n);
+        int denominator = jieCheng(k) * jieCheng(n - k);
+        return (float)numerator / denominator;
     }
 
     /// <summary>
