@@ -402,11 +402,10 @@ public class UIScrollCurve : MonoBehaviour
                 // it. With 5 items, depth 10 and focus 2, item 2 gets 50 and item 0 gets 30.
                 depthIndex = objSize * depth - Mathf.Abs(i - nearestIndex) * depth;
 
-                UIWidget[] widget = objList[i].obj.GetComponents<UIWidget>();
                 // The sprite's depth is read here, so the sprite must be set on every active item
                 // when alwaysShowSprite is off.
                 int spriteDepth = objList[i].sprite.depth;
-                widget = objList[i].obj.GetComponentsInChildren<UIWidget>();
+                UIWidget[] widget = objList[i].obj.GetComponentsInChildren<UIWidget>();
                 for (int j = 0; j < widget.Length; j++)
                 {
                     // Each child widget keeps its depth offset from the sprite while the whole
