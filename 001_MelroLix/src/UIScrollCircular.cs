@@ -342,19 +342,19 @@ public class UIScrollCircular : MonoBehaviour
     int GetNearestPoint()
     {
         float nearestValue = float.MaxValue;
-        float disNum = 0;
+        float distance = 0;
         int returnIndex = 0;
         for (int i = 0; i < objSize; i++)
         {
             if (clockWise)
-                disNum = currAngle - i * intervalAngle - adsorbentAngle;
+                distance = currAngle - i * intervalAngle - adsorbentAngle;
             else
-                disNum = currAngle + i * intervalAngle - adsorbentAngle;
+                distance = currAngle + i * intervalAngle - adsorbentAngle;
             // A strict comparison keeps the lower index on ties. With no items the index stays 0.
-            if (Mathf.Abs(disNum) < Mathf.Abs(nearestValue))
+            if (Mathf.Abs(distance) < Mathf.Abs(nearestValue))
             {
                 returnIndex = i;
-                nearestValue = disNum;
+                nearestValue = distance;
             }
         }
         return returnIndex;
