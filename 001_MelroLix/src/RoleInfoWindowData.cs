@@ -153,7 +153,7 @@ public class RoleInfoWindowData : Window {
     /// <summary>
     /// Frame counter used by LateUpdate to delay the sprite refresh.
     /// </summary>
-    private int n;
+    private int refreshDelayFrames;
     protected override void Awake()
     {
         base.Awake();
@@ -178,10 +178,10 @@ public class RoleInfoWindowData : Window {
         // The refresh waits 5 frames after ControlEffectGuiDao toggles icons, then runs once.
         if (isShowPlayIcon)
         { 
-            n++;
-            if (n == 5)
+            refreshDelayFrames++;
+            if (refreshDelayFrames == 5)
             {
-                n = 0;
+                refreshDelayFrames = 0;
                 this.ResoulsRodBackIcon();
                 isShowPlayIcon = false;
             }
