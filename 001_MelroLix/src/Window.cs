@@ -301,11 +301,11 @@ public class Window : MonoBehaviour
     [ContextMenu("UnLockAnchor")]
     public void UnLockAnchor()
     {
-        foreach (ChildAnchorInfo i in childAnchorInfoList)
+        foreach (ChildAnchorInfo info in childAnchorInfoList)
         {
-            if (i.anchor != null)
+            if (info.anchor != null)
             {
-                i.anchor.enabled = false;
+                info.anchor.enabled = false;
             }
         }
     }
@@ -316,11 +316,11 @@ public class Window : MonoBehaviour
     [ContextMenu("LockAnchor")]
     public void LockAnchor()
     {
-        foreach (ChildAnchorInfo i in childAnchorInfoList)
+        foreach (ChildAnchorInfo info in childAnchorInfoList)
         {
-            if (i.anchor != null)
+            if (info.anchor != null)
             {
-                i.anchor.enabled = true;
+                info.anchor.enabled = true;
             }
         }
     }
