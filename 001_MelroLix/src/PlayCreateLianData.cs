@@ -62,52 +62,52 @@ public class PlayCreateLianData : MonoBehaviour
             }
             // Direction is measured in screen space, so both points must be visible to the UI
             // camera.
-            Vector3 vector = this.uicamera.WorldToScreenPoint(tagetpoint.position) - this.uicamera.WorldToScreenPoint(point.position);
+            Vector3 direction = this.uicamera.WorldToScreenPoint(tagetpoint.position) - this.uicamera.WorldToScreenPoint(point.position);
             Vector3 right = point.right;
-            float angle = Vector3.Angle(vector, right);
+            float angle = Vector3.Angle(direction, right);
             // Extra angle offset of 18 degrees, raised by a third to 24 when the target is over
             // 100 pixels above or below; the left side uses the negative.
-            float num2 = 18f;
-            int num3 = 0;
+            float offsetAngle = 18f;
+            int baseAngle;
             if (this.isRight)
             {
-                if (vector.y > 100f)
+                if (direction.y > 100f)
                 {
-                    num2 += num2 / 3f;
+                    offsetAngle += offsetAngle / 3f;
                 }
-                else if (vector.y < -100f)
+                else if (direction.y < -100f)
                 {
-                    num2 += num2 / 3f;
+                    offsetAngle += offsetAngle / 3f;
                 }
                 // Right-side pieces measure from 180 degrees because their base orientation faces
                 // the other way.
-                num3 = 180;
+                baseAngle = 180;
             }
             else
             {
-                if (vector.y > 100f)
+                if (direction.y > 100f)
                 {
-                    num2 = (num2 + (num2 / 3f)) * -1f;
+                    offsetAngle = (offsetAngle + (offsetAngle / 3f)) * -1f;
                 }
-                else if (vector.y < -100f)
+                else if (direction.y < -100f)
                 {
-                    num2 = (num2 + (num2 / 3f)) * -1f;
+                    offsetAngle = (offsetAngle + (offsetAngle / 3f)) * -1f;
                 }
                 else
                 {
-                    num2 *= -1f;
+                    offsetAngle *= -1f;
                 }
-                num3 = 0;
+                baseAngle = 0;
             }
             // Vector3.Angle is unsigned from 0 to 180, so the sign is chosen here from the
             // vertical direction.
-            if (vector.y > 0f)
+            if (direction.y > 0f)
             {
-                angle = (angle - num3) + num2;
+                angle = (angle - baseAngle) + offsetAngle;
             }
             else
             {
-                angle = (num3 - angle) - num2;
+                angle = (baseAngle - angle) - offsetAngle;
             }
             this.anglePos = new Vector3(0f, 0f, angle);
             // Degrees per second, so the rotation reaches the target angle in rotateTime; a
