@@ -51,32 +51,32 @@ public class UpdateFireModelAnim : MonoBehaviour
             if (Target.transform.localRotation.y % Rigin != 0)
             {
                 //存储的是欧拉角度数
-                float del = Target.transform.localRotation.eulerAngles.y;
+                float angle = Target.transform.localRotation.eulerAngles.y;
                 //防止误差的情况出现，浮点数进行整型转换后--进行取整运算
-                int temp = (int)del;
+                int wholeAngle = (int)angle;
                 //求出余数
-                int oldrem = temp % Rigin;
+                int remainder = wholeAngle % Rigin;
                 //求商
-                float truesize = del / Rigin;
-                if (oldrem > 0)
+                float step = angle / Rigin;
+                if (remainder > 0)
                 {
                     // Rounds to the nearest step: with Rigin 120, 250 gives remainder 10 and stays
                     // at step 2 (240), while 300 gives 60 and moves to step 3 (360).
-                    if (oldrem >= Rigin / 2)
+                    if (remainder >= Rigin / 2)
                     {
-                        truesize++;
+                        step++;
                     }
                 }
-                else if(oldrem < 0)
+                else if(remainder < 0)
                 {
-                    if(oldrem <= Rigin / 2 * -1)
+                    if(remainder <= Rigin / 2 * -1)
                     {
-                        truesize --;
+                        step --;
                     }
                 }
-                // Casting drops the fraction of truesize, so the target is always a whole multiple
+                // Casting drops the fraction of step, so the target is always a whole multiple
                 // of Rigin.
-                rotationTag = new Vector3(0, (int)truesize * Rigin, 0);
+                rotationTag = new Vector3(0, (int)step * Rigin, 0);
                 isPlayAni = true;
             }
         }
@@ -93,17 +93,17 @@ public class UpdateFireModelAnim : MonoBehaviour
     {
         if (isPlayAni)
         {
-            Vector3 tagerRotation = Target.transform.localRotation.eulerAngles;
+            Vector3 currentRotation = Target.transform.localRotation.eulerAngles;
             // Copies quaternion components into Euler slots; with no x or z rotation both are 0,
             // which keeps the distance check about y only.
             rotationTag.x= Target.transform.localRotation.x;
             rotationTag.z = Target.transform.localRotation.z;
-            float size = Vector3.Distance(tagerRotation, rotationTag);
-            if (size > 1)
+            float distance = Vector3.Distance(currentRotation, rotationTag);
+            if (distance > 1)
             {
                 // Lerping Euler angles may take the long way round when the target is 360 and the
                 // current angle wraps near 0.
-                Target.transform.localRotation = Quaternion.Euler(NGUIMath.SpringLerp(tagerRotation, rotationTag, 20f, Time.deltaTime));
+                Target.transform.localRotation = Quaternion.Euler(NGUIMath.SpringLerp(currentRotation, rotationTag, 20f, Time.deltaTime));
             }
             else
             {
