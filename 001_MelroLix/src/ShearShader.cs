@@ -13,7 +13,7 @@ public class ShearShader : MonoBehaviour
     public float _OffsetAmount;
     private Material mat;
 
-    private bool flag = false;
+    private bool isBlinking = false;
 
     private float time = 0;
 
@@ -34,7 +34,7 @@ public class ShearShader : MonoBehaviour
 
     void Update()
     {
-        if (flag) ChangeShaderBlinkValue();
+        if (isBlinking) ChangeShaderBlinkValue();
     }
 
     void ChangeShaderBlinkValue()
@@ -46,20 +46,20 @@ public class ShearShader : MonoBehaviour
         time += Time.deltaTime;
         // The right value runs from the start y to the target x, and the left value from the start
         // x to the target y. Lerp clamps time to 1, so the last frame lands exactly on the target.
-        float _BlinkRightValue = Mathf.Lerp(m_VStartPos.y, m_VShearShaderPos.x, time);
-        float _BlinkLeftValue = Mathf.Lerp(m_VStartPos.x, m_VShearShaderPos.y, time);
-        mat.SetFloat("_BlinkLeftValue", _BlinkLeftValue);
-        mat.SetFloat("_BlinkRightValue", _BlinkRightValue);
+        float rightValue = Mathf.Lerp(m_VStartPos.y, m_VShearShaderPos.x, time);
+        float leftValue = Mathf.Lerp(m_VStartPos.x, m_VShearShaderPos.y, time);
+        mat.SetFloat("_BlinkLeftValue", leftValue);
+        mat.SetFloat("_BlinkRightValue", rightValue);
         // The animation finishes on the first frame after one second. For example, with a frame
         // time of 0.3 s that is the fourth frame, at time 1.2.
         if (time > 1)
         {
-            flag = false;
+            isBlinking = false;
             if (_playOverCallBack != null)
             {
                 // isClosed is true only when the animation has just run back to zero, as
                 // ResetShader with animation does.
-                bool isClosed = (_BlinkLeftValue == 0 && _BlinkRightValue == 0);
+                bool isClosed = (leftValue == 0 && rightValue == 0);
                 _playOverCallBack(isClosed);
             }
         }
@@ -67,7 +67,7 @@ public class ShearShader : MonoBehaviour
 
     public void ShaderMove()
     {
-        flag = true;
+        isBlinking = true;
         // Start() is called again here so that mat is set even if this runs before Unity's own
         // Start.
         Start();
@@ -93,7 +93,7 @@ public class ShearShader : MonoBehaviour
     {
         _playOverCallBack = playOverCallBack;
         Start();
-        flag = true;
+        isBlinking = true;
         m_VStartPos = Vector2.zero;
         m_VShearShaderPos = GetShearShaderPos(index);
         // The offset jumps straight to the target; only the two blink values are animated.
@@ -106,14 +106,14 @@ public class ShearShader : MonoBehaviour
         if (playAnimation)
         {
             _playOverCallBack = playOverCallBack;
-            flag = true;
+            isBlinking = true;
             m_VShearShaderPos = Vector3.zero;
             m_VStartPos.x = mat.GetFloat("_BlinkLeftValue");
             m_VStartPos.y = mat.GetFloat("_BlinkRightValue");
         }
         else if (mat != null)
         {
-            flag = false;
+            isBlinking = false;
             m_VStartPos = Vector2.zero;
             mat.SetFloat("_BlinkLeftValue", 0);
             mat.SetFloat("_BlinkRightValue", 0);
