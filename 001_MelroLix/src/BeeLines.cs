@@ -101,8 +101,8 @@ public class BeeLines : MonoBehaviour
 
 		transform.position = pos;
 
-		float dd = Vector3.Distance(endPos,pos);
-		if (dd < 0.3f)
+		float distance = Vector3.Distance(endPos,pos);
+		if (distance < 0.3f)
 		{
 			// Called as a plain method, so this coroutine never runs and does not wait.
 			WaitforTime(100,scaleNum);
@@ -124,16 +124,16 @@ public class BeeLines : MonoBehaviour
 			}
 			
 			
-			if(dd < 0.12)
+			if(distance < 0.12)
 			{
 				transform.localScale = scaleNum;
 
 				//背包按钮缩放
-				Vector3 aa = bagbutton.transform.localScale;
-				aa.y = 61;
-				bagbutton.transform.localScale = aa;
-				UISprite bb = bagbutton.GetComponent<UISprite>();
-				bb.spriteName = "主界面-功能按钮-背包-划过";
+				Vector3 buttonScale = bagbutton.transform.localScale;
+				buttonScale.y = 61;
+				bagbutton.transform.localScale = buttonScale;
+				UISprite sprite = bagbutton.GetComponent<UISprite>();
+				sprite.spriteName = "主界面-功能按钮-背包-划过";
 				 
 			
 			}
@@ -194,11 +194,11 @@ public class BeeLines : MonoBehaviour
 
 	private void ReBackScalY()
 	{
-		Vector3 aa = bagbutton.transform.localScale;
-		aa.y = 49;
-		bagbutton.transform.localScale = aa;
-		UISprite bb = bagbutton.GetComponent<UISprite>();
-		bb.spriteName = "主界面-功能按钮-背包";
+		Vector3 buttonScale = bagbutton.transform.localScale;
+		buttonScale.y = 49;
+		bagbutton.transform.localScale = buttonScale;
+		UISprite sprite = bagbutton.GetComponent<UISprite>();
+		sprite.spriteName = "主界面-功能按钮-背包";
 		
 	}
 
