@@ -64,14 +64,14 @@ public class BuffInfoData : MonoBehaviour
         {
             // Seconds left, e.g. remain 30, started 10 s ago gives 20; with total 60 the fill is
             // (60-20)/60 ≈ 0.67. A total of 0 breaks the division.
-            float managerSecond = (cachedRemainTime - (Time.realtimeSinceStartup - cachedStartTime));
-            float upCd = (cachedTotalTime - managerSecond)/cachedTotalTime;
-            if (managerSecond > 0)
+            float secondsLeft = (cachedRemainTime - (Time.realtimeSinceStartup - cachedStartTime));
+            float cdFill = (cachedTotalTime - secondsLeft)/cachedTotalTime;
+            if (secondsLeft > 0)
             {
-                cdSpt.fillAmount = upCd;
+                cdSpt.fillAmount = cdFill;
                 if (buffDTimeLbl != null)
                 {
-                    buffDTimeLbl.text = string.Format("{0}{1}", "[b0f5ff]", GetHMS(Mathf.RoundToInt(managerSecond)));    
+                    buffDTimeLbl.text = string.Format("{0}{1}", "[b0f5ff]", GetHMS(Mathf.RoundToInt(secondsLeft)));    
                 }
             }
             else
