@@ -54,14 +54,14 @@ public class UIDivisionSlider : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Picks the nearest step. temp is half a step, so with 5 toggles temp is 1/8 and v = 0.3 falls
-	/// below 3/8, giving index 1.
+	/// Picks the nearest step. With 5 toggles halfStep is 1/8, so sliderValue = 0.3 falls below
+	/// 3/8, giving index 1.
 	/// </summary>
-	private int GetIndexActivity (float v) {
+	private int GetIndexActivity (float sliderValue) {
 		int index = 0;
-		float temp = 1f / (list.Count * 2 - 2);
+		float halfStep = 1f / (list.Count * 2 - 2);
 		for (int i = 0; i < list.Count; i++) {
-			if((i * 2 + 1) * temp >= v){
+			if((i * 2 + 1) * halfStep >= sliderValue){
 				index = i;
 				break;
 			}
