@@ -9,10 +9,10 @@ public class TablePosChangeOffset : MonoBehaviour
     public Transform target;
     public UITweener tween;
 
-    private Vector3 pos;
+    private Vector3 lastTargetPos;
 
     //用于承接偏移量临时值
-    private Vector3 tempPos;
+    private Vector3 offset;
 
     //target对象的transform
     private Transform trans;
@@ -70,7 +70,7 @@ public class TablePosChangeOffset : MonoBehaviour
             trans = target != null ? target : transform;
         }
         //初始化坐标
-        pos = trans.position;
+        lastTargetPos = trans.position;
 
         if (table != null)
         {
@@ -101,10 +101,10 @@ public class TablePosChangeOffset : MonoBehaviour
         {
             // Offset is the target's movement since the last shift (or OnEnable); e.g. target moved
             // from y=0 to y=40, so the table shifts down 40.
-            tempPos = trans.position - pos;
+            offset = trans.position - lastTargetPos;
 
-            tableTrans.position -= tempPos;
-            pos = trans.position;
+            tableTrans.position -= offset;
+            lastTargetPos = trans.position;
 
             // After the tween stops, stop listening so later rearrangements are not shifted.
             if (tween.enabled == false)
