@@ -9,7 +9,7 @@ public class OpenCloseEventTools : MonoBehaviour
     public bool closeAllChild;
     public bool closeEvent;
     public bool closeSprite;
-    private byte isOpen;
+    private byte loginIsA;
 
     /// <summary>
     /// Each flag assumes the matching component exists; closeSprite needs a UISprite and closeEvent
@@ -77,8 +77,8 @@ public class OpenCloseEventTools : MonoBehaviour
     private void Start()
     {
         // Read once in Start; later changes to LoginIsA are not reflected.
-        this.isOpen = GlobeBriage.GetInst().LoginIsA;
-        if (this.isOpen == 1)
+        this.loginIsA = GlobeBriage.GetInst().LoginIsA;
+        if (this.loginIsA == 1)
         {
             this.ChangeUICloseEvent();
         }

@@ -9,7 +9,7 @@ public class OpenCloseEventTools1 : MonoBehaviour
     public bool closeAllChild;
     public bool closeEvent;
     public bool closeSprite;
-    private byte isOpen;
+    private byte loginIsA;
 
     private void ChangeUICloseEvent()
     {
@@ -75,8 +75,8 @@ public class OpenCloseEventTools1 : MonoBehaviour
     private void Start()
     {
         // Read once in Start; later changes to LoginIsA are not reflected.
-        this.isOpen = GlobeBriage.GetInst().LoginIsA;
-        if (this.isOpen != 1)
+        this.loginIsA = GlobeBriage.GetInst().LoginIsA;
+        if (this.loginIsA != 1)
         {
             this.ChangeUICloseEvent();
         }
